@@ -1,0 +1,10 @@
+namespace MiviLio.Services
+{
+    /// <summary>
+    /// Replaces the tags this device is registered under for notifications.
+    /// </summary>
+    public interface ITagRegistrationService
+    {
+        void ChangeTags(string[] tags);
+    }
+}

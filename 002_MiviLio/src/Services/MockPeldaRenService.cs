@@ -1,0 +1,45 @@
+using PeldaRen.Entities.Shared.Endpoint;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace MiviLio.Services
+{
+    /// <summary>
+    /// Returns empty results for every list and an empty tracking list. With this service,
+    /// DataService-style logic sees no online dates.
+    /// </summary>
+    public class MockPeldaRenService : IService
+    {
+        #region Changing Tracking
+
+        public Task<Dictionary<long, DateTime>> GetChangeTrackingList()
+        {
+            // An empty dictionary means no change type has an online date. A consumer like
+            // DataService then yields Unknown, or NotChanged if local dates exist.
+            return Task.FromResult(new Dictionary<long, DateTime>());
+        }
+
+        public Task<List<Gallery>> GetGalleries(string languageCode)
+        {
+            return Task.FromResult(new List<Gallery>());
+        }
+
+        public Task<List<GalleryType>> GetGalleryTypes()
+        {
+            return Task.FromResult(new List<GalleryType>());
+        }
+
+        public Task<List<GuestbookEntry>> GetGuestbookEntries()
+        {
+            return Task.FromResult(new List<GuestbookEntry>());
+        }
+
+        public Task<List<Language>> GetLanguages()
+        {
+            return Task.FromResult(new List<Language>());
+        }
+
+        #endregion Changing Tracking
+    }
+}

@@ -1,0 +1,34 @@
+using MiviLio.Resx;
+using MiviLio.Services;
+
+
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MiviLio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EmptyView : ContentView
+    {
+        public EmptyView()
+        {
+            // Runs first so Message exists before its text is set.
+            InitializeComponent();
+
+            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+
+            Message.Text = WebServiceBase.IsConnected ? AppResources.EmptyList : AppResources.EmptyListOffline;
+        }
+
+        void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        {
+            // Only a lost connection changes the text; getting the connection back leaves the
+            // offline message in place until a new view is created.
+            if (!WebServiceBase.IsConnected)
+            {
+                Message.Text = AppResources.EmptyListOffline;
+            }
+        }
+    }
+}
