@@ -41,7 +41,7 @@ namespace MiviLio
             // that page already uses the chosen culture and the authenticated image client.
             _bootStrap.Add((SetLanguage, "SetLanguage"));
             _bootStrap.Add((ApplyImageRequestHeaders, "ApplyImageRequestHeaders"));
-            _bootStrap.Add((() => HandleStartUp(fileSharings), "Init Filesharings"));
+            _bootStrap.Add((() => HandleStartUp(fileSharings, pushInformation), "Init Filesharings"));
             _bootStrap.Add((() => HandlePushInformation(pushInformation), "Init PushInfo"));
 
             InitializeComponent();
@@ -51,7 +51,7 @@ namespace MiviLio
             MainPage = new Views.SplashPage(ProcessWorkload);
         }
 
-        private void HandleStartUp(List<FileSharing> fileSharings)
+        private void HandleStartUp(List<FileSharing> fileSharings, IDictionary<string, string> pushInformation)
         {
             var authService = DependencyService.Get<IAuthenticationService>();
             var navService = DependencyService.Get<INavigationService>();
@@ -67,7 +67,7 @@ namespace MiviLio
                     //logon error or not authorized or other error... starting offline
                 }
             }
-            MainPage = navService.Initialize(isLogedIn, fileSharings);
+            MainPage = navService.Initialize(isLogedIn, fileSharings, pushInformation);
         }
 
         private void ProcessWorkload()

@@ -4,6 +4,8 @@ using Firebase.Iid;
 using MiviLio.Services;
 using WindowsAzure.Messaging;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Droid.AppFirebaseIDService))]
+
 namespace MiviLio.Droid
 {
     [Service]

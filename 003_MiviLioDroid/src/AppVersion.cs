@@ -2,6 +2,8 @@ using Android.App;
 using Android.Content.PM;
 using MiviLio.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Droid.AppVersion))]
+
 namespace MiviLio.Droid
 {
     public class AppVersion : IAppVersion

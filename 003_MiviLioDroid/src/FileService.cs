@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using MiviLio.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Droid.FileService))]
+
 namespace MiviLio.Droid
 {
     public class FileService : IFileService

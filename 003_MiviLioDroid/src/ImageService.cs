@@ -9,6 +9,8 @@ using PeldaRen.Utilities.Shared;
 using Exception = System.Exception;
 using Metadata = PeldaRen.Entities.Shared.Endpoint.Metadata;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Droid.ImageService))]
+
 namespace MiviLio.Droid
 {
     /// <summary>

@@ -3,6 +3,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using XApplication = Xamarin.Forms.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Droid.KeyboardService))]
+
 namespace MiviLio.Droid
 {
     public class KeyboardService : IKeyboardService

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Droid.PicturePickerImplementation))]
+
 namespace MiviLio.Droid
 {
     #region Using Directives
@@ -34,7 +36,7 @@ namespace MiviLio.Droid
             // Other content types leave the intent without a MIME type.
             switch (contentType)
             {
-                case ContentType.Picture:
+                case ContentType.Image:
                     intent.SetType("image/*");
                     break;
                 case ContentType.Video:

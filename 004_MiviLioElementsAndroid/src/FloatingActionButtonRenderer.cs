@@ -7,6 +7,8 @@ using Android.Views;
 using Android.Content.Res;
 using MiviLio.Views;
 
+[assembly: ExportRenderer(typeof(FloatingActionButton), typeof(MiviLio.Elements.Android.FloatingActionButtonRenderer))]
+
 namespace MiviLio.Elements.Android
 {
     class FloatingActionButtonRenderer : ViewRenderer<FloatingActionButton, FrameLayout>

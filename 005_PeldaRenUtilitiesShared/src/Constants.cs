@@ -76,13 +76,18 @@ namespace PeldaRen.Utilities.Shared
 
 		public static class Nominatim
 		{
+			/// <summary>
+			/// Server root, from the environment variable NOMINATIM_SERVER when it is set.
+			/// </summary>
+			public static readonly string Server = System.Environment.GetEnvironmentVariable("NOMINATIM_SERVER") ?? "https://nominatim.openstreetmap.org/";
+
 			public const string UserAgent = "Mozilla/5.0 (compatible; geoclient.example, Reverse Geocoding Client - Contact: contact@geoclient.example)";
 
 			/// <summary>
 			/// Reverse lookup with address details at zoom 18; the query already starts here, so
 			/// added parameters begin with "&amp;".
 			/// </summary>
-			public const string BaseUrl = "https://nominatim.openstreetmap.org/reverse/?addressdetails=1&zoom=18";
+			public static readonly string BaseUrl = Server.TrimEnd('/') + "/reverse/?addressdetails=1&zoom=18";
 
 			public static class Format
 			{

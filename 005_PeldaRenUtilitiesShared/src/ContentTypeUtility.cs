@@ -9,7 +9,7 @@ namespace PeldaRen.Utilities.Shared
 
 		/// <summary>
 		/// MIME types are tested for image before video; any type matching neither list gives
-		/// Unset.
+		/// Unknown.
 		/// </summary>
 		public static ContentType GetContentType(string contentType)
 		{
@@ -19,13 +19,13 @@ namespace PeldaRen.Utilities.Shared
 			if (IsVideo(contentType))
 				return ContentType.Video;
 
-			return ContentType.Unset;
+			return ContentType.Unknown;
 		}
 
 		public static ContentType GetContentTypeByExtension(string fileName)
 		{
 			// Case is folded and the leading dot removed, so "Photo.JPG" matches "jpg"; a name
-			// with no extension falls to Unset.
+			// with no extension falls to Unknown.
 			switch (Path.GetExtension(fileName)?.ToLower()?.TrimStart('.'))
 			{
 				case Constants.ContentExtensions.Jpg:
@@ -36,13 +36,13 @@ namespace PeldaRen.Utilities.Shared
 				case Constants.ContentExtensions.Mp4:
 					return ContentType.Video;
 				default:
-					return ContentType.Unset;
+					return ContentType.Unknown;
 			}
 		}
 
 		#region Video
 
-		public static bool IsVideo(ContentType contentType)
+		public static bool IsVideo(this ContentType contentType)
 		{
 			return ContentType.Video == contentType;
 		}
@@ -65,7 +65,7 @@ namespace PeldaRen.Utilities.Shared
 
 		#region Image
 
-		public static bool IsImage(ContentType contentType)
+		public static bool IsImage(this ContentType contentType)
 		{
 			return ContentType.Image == contentType;
 		}

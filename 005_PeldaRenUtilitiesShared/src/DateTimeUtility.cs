@@ -6,7 +6,7 @@ namespace PeldaRen.Utilities.Shared
     {
         #region Methods
 
-        public static string ToLongString(DateTime dateTime)
+        public static string ToLongString(this DateTime dateTime)
         {
             // Midnight is read as a date without a time, so a real 00:00:00 timestamp also shows
             // no time.

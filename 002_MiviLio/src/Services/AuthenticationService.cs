@@ -13,6 +13,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using User = PeldaRen.Entities.Shared.Endpoint.User;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Services.AuthenticationService))]
+
 namespace MiviLio.Services
 {
     public class AuthenticationService : IAuthenticationService
@@ -95,7 +97,7 @@ namespace MiviLio.Services
             using (var client = httpClientService.GetClient())
             {
                 var httpContent = new StringContent(JsonConvert.SerializeObject(authenticationRequest), Encoding.UTF8, "application/json");
-                using (var response = await client.PostAsync("https://www.backend.example/api/Endpoint/Authenticate/", httpContent))
+                using (var response = await client.PostAsync(Utilities.Constants.WebService.Authenticate, httpContent))
                 {
                     // Any content that fails to deserialize is reported as an
                     // AuthenticationException that carries the parser error as its inner
@@ -212,12 +214,12 @@ namespace MiviLio.Services
             // No client secret is passed and the native UI is used. The redirect comes back
             // through OnPageLoading.
             Authenticator = new OAuth2Authenticator(
-                clientId: "YOUR_GOOGLE_CLIENT_ID.apps.googleusercontent.com",
+                clientId: Utilities.Constants.Authentication.ClientID,
                 clientSecret: null,
-                scope: "https://www.googleapis.com/auth/userinfo.email",
-                authorizeUrl: new Uri("https://accounts.google.com/o/oauth2/auth"),
-                redirectUrl: new Uri("com.googleusercontent.apps.YOUR_GOOGLE_CLIENT_ID:/oauth2redirect"),
-                accessTokenUrl: new Uri("https://www.googleapis.com/oauth2/v4/token"),
+                scope: Utilities.Constants.Authentication.Scope,
+                authorizeUrl: new Uri(Utilities.Constants.Authentication.AuthorizeUrl),
+                redirectUrl: new Uri(Utilities.Constants.Authentication.AndroidRedirectUrl),
+                accessTokenUrl: new Uri(Utilities.Constants.Authentication.AccessTokenUrl),
                 getUsernameAsync: null,
                 isUsingNativeUI: true);
 

@@ -9,6 +9,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Services.DataService))]
+
 namespace MiviLio.Services
 {
     /// <summary>
@@ -49,22 +51,22 @@ namespace MiviLio.Services
 
         public async Task<List<GuestbookEntry>> GetGuestbookEntries()
         {
-            return await GetListData(ChangeTrackingType.TGuestbook, _webService.GetGuestbookEntries, _sqlService.GetGuestbookEntries);
+            return await GetListData(ChangeTrackingType.Guestbook, _webService.GetGuestbookEntries, _sqlService.GetGuestbookEntries);
         }
 
         public async Task<List<GalleryType>> GetGalleryTypes()
         {
-            return await GetListData(ChangeTrackingType.TGalleryType, _webService.GetGalleryTypes, _sqlService.GetGalleryTypes);
+            return await GetListData(ChangeTrackingType.GalleryTypes, _webService.GetGalleryTypes, _sqlService.GetGalleryTypes);
         }
 
         public async Task<List<Gallery>> GetGalleries(string languageCode)
         {
-            return await GetListData(ChangeTrackingType.TGallery, async () => await _webService.GetGalleries(languageCode), async () => await _sqlService.GetGalleries(languageCode));
+            return await GetListData(ChangeTrackingType.Galleries, async () => await _webService.GetGalleries(languageCode), async () => await _sqlService.GetGalleries(languageCode));
         }
 
         public async Task<List<Language>> GetLanguages()
         {
-            return await GetListData(ChangeTrackingType.TLanguage, _webService.GetLanguages, _sqlService.GetLanguages);
+            return await GetListData(ChangeTrackingType.Languages, _webService.GetLanguages, _sqlService.GetLanguages);
         }
 
         public async Task<long> Upload(Upload upload, ProgressDelegate progressDelegate, byte[] fileContext)
@@ -152,10 +154,10 @@ namespace MiviLio.Services
 
             switch (comparison)
             {
-                case ChangeTrackingComparison.NotChanged:
+                case ChangeTrackingComparison.TakeLocal:
                     return await sqlMethod();
 
-                case ChangeTrackingComparison.Changed:
+                case ChangeTrackingComparison.TakeOnline:
                     var result = await webMethod();
 
                     // Changed guarantees a non-null onlineDate here. A null onlineDate with a
@@ -164,7 +166,7 @@ namespace MiviLio.Services
 
                     return result;
 
-                case ChangeTrackingComparison.Unknown:
+                case ChangeTrackingComparison.CreateEmpty:
                 default:
                     // Unknown: return empty list to reflect incomplete data
                     return new T();
@@ -182,17 +184,17 @@ namespace MiviLio.Services
 
             if (localDate == null && onlineDate == null)
             {
-                return (ChangeTrackingComparison.Unknown, onlineDate, localDate);
+                return (ChangeTrackingComparison.CreateEmpty, onlineDate, localDate);
             }
 
             // && binds tighter than ||. Example: local null and online null is caught above, so
             // the Changed branch with a null local date always has an online date.
             if (localDate == null || onlineDate != null && onlineDate.Value > localDate.Value)
             {
-                return (ChangeTrackingComparison.Changed, onlineDate, localDate);
+                return (ChangeTrackingComparison.TakeOnline, onlineDate, localDate);
             }
 
-            return (ChangeTrackingComparison.NotChanged, onlineDate, localDate);
+            return (ChangeTrackingComparison.TakeLocal, onlineDate, localDate);
         }
 
         private async Task<(DateTime? onlineDate, DateTime? localDate)> GetChangeDates(ChangeTrackingType changeTrackingType)
@@ -212,6 +214,11 @@ namespace MiviLio.Services
             await ImageService.Instance.InvalidateCacheAsync(CacheType.All);
 
             _sqlService.DeleteDatabase();
+        }
+
+        public Task<long> Upload()
+        {
+            throw new NotImplementedException();
         }
 
         public async Task<long> Upload(Upload upload, ProgressDelegate progressDelegate)
@@ -235,12 +242,12 @@ namespace MiviLio.Services
 
         public async Task<List<GalleryContent>> GetGalleryContents(long galleryID, string languageCode)
         {
-            var changeTrackingType = ChangeTrackingType.TGalleryContent;
+            var changeTrackingType = ChangeTrackingType.Files;
             var (comparison, onlineDate, localDate) = await GetComparison(changeTrackingType);
 
             // Unknown means neither date exists. An empty list is returned without touching the
             // database.
-            if (comparison == ChangeTrackingComparison.Unknown)
+            if (comparison == ChangeTrackingComparison.CreateEmpty)
             {
                 // Due to web service failure, data cannot be determine
                 return new List<GalleryContent>();
@@ -250,7 +257,7 @@ namespace MiviLio.Services
 
             // Local rows are served only if this gallery has any. An empty local result falls
             // through to the web, even when unchanged.
-            if (local.Count > 0 && comparison == ChangeTrackingComparison.NotChanged)
+            if (local.Count > 0 && comparison == ChangeTrackingComparison.TakeLocal)
             {
                 return local;
             }
@@ -294,7 +301,7 @@ namespace MiviLio.Services
         {
             // Ordering is applied after retrieval, so web and SQL results are both returned newest
             // first.
-            return (await GetListData(ChangeTrackingType.TNotification, async () => await _webService.GetNotificationContentsByDate(sinceDate, languageCode)
+            return (await GetListData(ChangeTrackingType.Notifications, async () => await _webService.GetNotificationContentsByDate(sinceDate, languageCode)
             , async () => await _sqlService.GetNotificationContentsByDate(sinceDate, languageCode)))
             .OrderByDescending(entry => entry.Timestamp)
             .ToList();
@@ -306,7 +313,7 @@ namespace MiviLio.Services
 
         public async Task<List<TimelineEntry>> GetTimeline(string languageCode)
         {
-            return (await GetListData(ChangeTrackingType.TTimeline, async () => await _webService.GetTimeline(languageCode)
+            return (await GetListData(ChangeTrackingType.Timeline, async () => await _webService.GetTimeline(languageCode)
             , async () => await _sqlService.GetTimeline(languageCode)))
             .OrderByDescending(entry => entry.EntryDatetime)
             .ToList();
@@ -318,7 +325,7 @@ namespace MiviLio.Services
 
         public async Task<List<TextNotification>> GetTextNotifications(string languageCode)
         {
-            return (await GetListData(ChangeTrackingType.TTextNotification, async () => await _webService.GetTextNotifications(languageCode)
+            return (await GetListData(ChangeTrackingType.TextMessage, async () => await _webService.GetTextNotifications(languageCode)
             , async () => await _sqlService.GetTextNotifications(languageCode)))
             .OrderByDescending(entry => entry.Timestamp)
             .ToList();

@@ -1,6 +1,8 @@
 using System.Net.Http;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Services.HttpClientService))]
+
 namespace MiviLio.Services
 {
     public class HttpClientService : IHttpClientService

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Services.MockDataStore))]
+
 namespace MiviLio.Services
 {
     /// <summary>

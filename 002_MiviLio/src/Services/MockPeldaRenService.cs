@@ -41,5 +41,55 @@ namespace MiviLio.Services
         }
 
         #endregion Changing Tracking
+
+        public Task<List<TimelineEntry>> GetTimeline(string languageCode)
+        {
+            return Task.FromResult(new List<TimelineEntry>());
+        }
+
+        public Task<List<TextNotification>> GetTextNotifications(string languageCode)
+        {
+            return Task.FromResult(new List<TextNotification>());
+        }
+
+        public Task<List<GalleryContent>> GetGalleryContents(long galleryID, string languageCode)
+        {
+            return Task.FromResult(new List<GalleryContent>());
+        }
+
+        public Task<long> Upload()
+        {
+            return Task.FromResult(0L);
+        }
+
+        public Task<bool> GetUniqueState(string contentHash, DateTime? optionalTimestamp)
+        {
+            return Task.FromResult(false);
+        }
+
+        public Task<List<NotificationContent>> GetNotificationContentsByIDs(string notificationIDs, string languageCode)
+        {
+            return Task.FromResult(new List<NotificationContent>());
+        }
+
+        public Task<List<NotificationContent>> GetNotificationContentsByDate(DateTime sinceDate, string languageCode)
+        {
+            return Task.FromResult(new List<NotificationContent>());
+        }
+
+        public Task SignOff(bool singleSession)
+        {
+            return Task.CompletedTask;
+        }
+
+        public Task<long> InsertGuestbookEntry(LanguageContent<GuestbookEntry> guestbookEntry)
+        {
+            return Task.FromResult(0L);
+        }
+
+        public Task<string> GetSingleSignOnTicket()
+        {
+            return Task.FromResult(string.Empty);
+        }
     }
 }

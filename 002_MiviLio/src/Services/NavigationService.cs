@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Services.NavigationService))]
+
 namespace MiviLio.Services
 {
     /// <summary>
@@ -47,9 +49,11 @@ namespace MiviLio.Services
                 case MenuItemType.ShareFiles:
                     // Browse, Galleries and Guestbook also receive a FileSharingViewModel built
                     // from the shared items.
-                    return new FileSharingViewModel(items);
+                    return new FileSharingViewModel(items[0]);
                 case MenuItemType.Activities:
                     return new NotificationViewModel(DateTime.Now.AddDays(-14));
+                case MenuItemType.Notifications:
+                    return new NotificationViewModel((IDictionary<string, string>)items[1]);
                 default:
                     return null;
             }
@@ -116,6 +120,12 @@ namespace MiviLio.Services
                 if (items[0] is List<FileSharing> fileShares && fileShares.Count > 0)
                 {
                     return MenuItemType.ShareFiles;
+                }
+
+                // A push's notification IDs (key "n") open the Notifications page.
+                if (items.Length > 1 && items[1] is IDictionary<string, string> push && push.ContainsKey("n"))
+                {
+                    return MenuItemType.Notifications;
                 }
             }
             return _start;

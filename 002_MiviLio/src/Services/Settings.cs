@@ -1,5 +1,7 @@
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiviLio.Services.Settings))]
+
 namespace MiviLio.Services
 {
     /// <summary>

@@ -268,7 +268,7 @@ namespace MiviLio.Services
 
             await sqlConnection.InsertAllAsync(items, true);
 
-            await SaveLocalChangeDate(ChangeTrackingType.GalleryContents, date);
+            await SaveLocalChangeDate(ChangeTrackingType.Files, date);
         }
 
         internal async Task ClearGalleryContent()

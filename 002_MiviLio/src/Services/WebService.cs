@@ -21,7 +21,7 @@ namespace MiviLio.Services
     {
         #region members
 
-        private const string Url = @"https://www.gallery-portal.example/api/Endpoint/";
+        private static readonly string Url = Constants.WebService.Address;
         #endregion
 
         /// <summary>

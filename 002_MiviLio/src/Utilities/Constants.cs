@@ -3,6 +3,12 @@ namespace MiviLio.Utilities
     public static class Constants
     {
         /// <summary>
+        /// Site root of the website and web service, from the environment variable MIVILIO_SITE
+        /// when it is set; it ends with a slash.
+        /// </summary>
+        public static readonly string Site = System.Environment.GetEnvironmentVariable("MIVILIO_SITE") ?? "https://www.homepage.example/";
+
+        /// <summary>
         /// Languages the app offers; Code is the culture name, Name is shown untranslated.
         /// </summary>
         public static class Language
@@ -53,41 +59,41 @@ namespace MiviLio.Utilities
             /// <summary>
             /// Trailing slashes are required where relative paths or IDs are appended.
             /// </summary>
-            public const string Url = "https://www.homepage.example/";
-            public const string SvgIcons = "https://www.homepage.example/Content/Images/SvgIcons/";
+            public static readonly string Url = Site;
+            public static readonly string SvgIcons = Site + "Content/Images/SvgIcons/";
             /// <summary>
             /// Single sign-on links open this login page, which redirects to ReturnUrl; the ticket
             /// must be appended last because singleSignOnTicket is the final parameter.
             /// </summary>
-            public const string AppAuthenticationContext = "https://www.homepage.example/Restricted/LoginByTicket";
+            public static readonly string AppAuthenticationContext = Site + "Restricted/LoginByTicket";
 
             /// <summary>
             /// The ReturnUrl is percent-encoded, with %2f as "/"; edit ID 0 opens the create form.
             /// </summary>
-            public const string TimelineCreateSsoLink = "https://www.homepage.example/Restricted/LoginByTicket?ReturnUrl=%2fTimeline%2fEdit%2f0&singleSignOnTicket=";
+            public static readonly string TimelineCreateSsoLink = Site + "Restricted/LoginByTicket?ReturnUrl=%2fTimeline%2fEdit%2f0&singleSignOnTicket=";
             /// <summary>
             /// Format with the entry ID, then append the ticket; for ID 42 this gives
             /// "...%2fTimeline%2fEdit%2f42&amp;singleSignOnTicket=".
             /// </summary>
-            public const string TimelineEditFormatSsoLink = "https://www.homepage.example/Restricted/LoginByTicket?ReturnUrl=%2fTimeline%2fEdit%2f{0}&singleSignOnTicket=";
+            public static readonly string TimelineEditFormatSsoLink = Site + "Restricted/LoginByTicket?ReturnUrl=%2fTimeline%2fEdit%2f{0}&singleSignOnTicket=";
 
-            public const string GalleryCreateSsoLink = "https://www.homepage.example/Restricted/LoginByTicket?ReturnUrl=%2fRestricted%2fManageGalleryEntries%2f0&singleSignOnTicket=";
+            public static readonly string GalleryCreateSsoLink = Site + "Restricted/LoginByTicket?ReturnUrl=%2fRestricted%2fManageGalleryEntries%2f0&singleSignOnTicket=";
             /// <summary>
             /// The ReturnUrl carries its own query, encoded as %3F for "?" and %3D for "=", so it
             /// stays within that one parameter.
             /// </summary>
-            public const string ManageFileEditFormatSsoLink = "https://www.homepage.example/Restricted/LoginByTicket?ReturnUrl=%2fRestricted%2fManageFiles%2f%3FfileID%3D{0}&singleSignOnTicket=";
+            public static readonly string ManageFileEditFormatSsoLink = Site + "Restricted/LoginByTicket?ReturnUrl=%2fRestricted%2fManageFiles%2f%3FfileID%3D{0}&singleSignOnTicket=";
 
-            public const string TextMessageCreateSsoLink = "https://www.homepage.example/Restricted/LoginByTicket?ReturnUrl=%2fTextMessage%2fDetails%2f0&singleSignOnTicket=";
-            public const string TextMessageEditFormatSsoLink = "https://www.homepage.example/Restricted/LoginByTicket?ReturnUrl=%2fTextMessage%2fDetails%2f{0}&singleSignOnTicket=";
+            public static readonly string TextMessageCreateSsoLink = Site + "Restricted/LoginByTicket?ReturnUrl=%2fTextMessage%2fDetails%2f0&singleSignOnTicket=";
+            public static readonly string TextMessageEditFormatSsoLink = Site + "Restricted/LoginByTicket?ReturnUrl=%2fTextMessage%2fDetails%2f{0}&singleSignOnTicket=";
 
 
 
             /// <summary>
             /// Opens the member's session list on the website through single sign-on.
             /// </summary>
-            public const string UserSessions = "https://www.homepage.example/Restricted/LoginByTicket?ReturnUrl=%2fuser%2fsessions&singleSignOnTicket=";
-            public const string Gdpr = "https://www.homepage.example/Gdpr";
+            public static readonly string UserSessions = Site + "Restricted/LoginByTicket?ReturnUrl=%2fuser%2fsessions&singleSignOnTicket=";
+            public static readonly string Gdpr = Site + "Gdpr";
         }
 
         public static class Sharing
@@ -108,11 +114,11 @@ namespace MiviLio.Utilities
             /// <summary>
             /// The thumbnail, image and video addresses take a file ID appended after the slash.
             /// </summary>
-            public const string Address = "https://www.homepage.example/api/Endpoint/";
-            public const string Thumbnail = "https://www.homepage.example/api/Endpoint/Thumbnail/";
-            public const string Image = "https://www.homepage.example/api/Endpoint/Image/";
-            public const string Video = "https://www.homepage.example/api/Endpoint/Video/";
-            public const string Authenticate = "https://www.homepage.example/api/Endpoint/Authenticate/";
+            public static readonly string Address = Site + "api/Endpoint/";
+            public static readonly string Thumbnail = Site + "api/Endpoint/Thumbnail/";
+            public static readonly string Image = Site + "api/Endpoint/Image/";
+            public static readonly string Video = Site + "api/Endpoint/Video/";
+            public static readonly string Authenticate = Site + "api/Endpoint/Authenticate/";
             public const string JsonMediaType = "application/json";
             public const string AuthorizationHeader = "Authorization";
             public const string AuthorizationType = "Bearer";

@@ -17,7 +17,7 @@ namespace MiviLio.Utilities
             });
         }
 
-        public static UiExceptionService GetUiExceptionService(ContentPage page)
+        public static UiExceptionService GetUiExceptionService(this ContentPage page)
         {
             return new UiExceptionService(ex => HandleException(page, ex));
         }
@@ -26,7 +26,7 @@ namespace MiviLio.Utilities
         /// The message name must match the one passed to SendPrompt, or prompts are never received.
         /// With no AcceptText, a one-button alert is shown and the callback always gets false.
         /// </summary>
-        public static void RegisterPrompt<TSender,TPage>(TPage instance, string message = "PromptData") where TSender:class where TPage : Page
+        public static void RegisterPrompt<TSender,TPage>(this TPage instance, string message = "PromptData") where TSender:class where TPage : Page
         {
             MessagingCenter.Subscribe<TSender, PromptData>(instance, message, async (sender, promptInfo) =>
             {

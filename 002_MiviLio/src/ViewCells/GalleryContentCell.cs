@@ -81,7 +81,7 @@ namespace MiviLio.ViewCells
                 return;
             }
 
-            DependencyService.Get<Services.INavigationService>().NavigateToPage($"https://www.gallery.example/Restricted/LoginByTicket?ReturnUrl=%2fRestricted%2fManageFiles%2f%3FfileID%3D{galleryContent.FileID}&singleSignOnTicket=", true);
+            DependencyService.Get<Services.INavigationService>().NavigateToPage(string.Format(Utilities.Constants.Website.ManageFileEditFormatSsoLink, galleryContent.FileID), true);
         }
 
         protected override void OnBindingContextChanged()
@@ -99,7 +99,7 @@ namespace MiviLio.ViewCells
             }
 
             this.GalleryContent = galleryContent;
-            this.Image.Source = $"https://www.gallery.example/api/Endpoint/Thumbnail/{galleryContent.FileID}";
+            this.Image.Source = Utilities.Constants.WebService.Thumbnail + galleryContent.FileID;
             // Videos get the Accent background as their tint. All other items get the default
             // background, which also resets a reused cell.
             var isVideo = ContentTypeUtility.IsVideo(this.ItemType) || ContentTypeUtility.IsVideo(this.GalleryContent.ContentType);

@@ -30,7 +30,7 @@ namespace MiviLio.ViewCells
             // The ID is placed inside ReturnUrl with its slashes escaped as %2f, so it travels as
             // one query value; singleSignOnTicket is left empty here for the navigation service to
             // handle.
-            DependencyService.Get<INavigationService>().NavigateToPage(string.Format("https://www.portal.example/Restricted/LoginByTicket?ReturnUrl=%2fTextMessage%2fDetails%2f{0}&singleSignOnTicket=", tableItem.ID), true);
+            DependencyService.Get<INavigationService>().NavigateToPage(string.Format(Utilities.Constants.Website.TextMessageEditFormatSsoLink, tableItem.ID), true);
         }
 
         protected override void OnBindingContextChanged()

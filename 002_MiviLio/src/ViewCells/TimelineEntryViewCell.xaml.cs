@@ -85,7 +85,7 @@ namespace MiviLio.ViewCells
 
             var navigationService = DependencyService.Get<INavigationService>();
 
-            navigationService.NavigateToPage($"https://www.timeline-site.example/Restricted/LoginByTicket?ReturnUrl=%2fTimeline%2fEdit%2f{entry.ID}&singleSignOnTicket=", true);
+            navigationService.NavigateToPage(string.Format(Utilities.Constants.Website.TimelineEditFormatSsoLink, entry.ID), true);
         }
 
         protected override void OnBindingContextChanged()
@@ -115,7 +115,7 @@ namespace MiviLio.ViewCells
             else
             {
                 Image.IsVisible = true;
-                Image.Source = $"https://www.timeline-site.example/api/Endpoint/Thumbnail/{entry.FileID}";
+                Image.Source = Utilities.Constants.WebService.Thumbnail + entry.FileID;
             }
 
             // Cell height depends on text length and image visibility, so the size is recalculated

@@ -18,7 +18,7 @@ namespace MiviLio.ViewModels
     public class ImageViewModel : GalleryContentItemBaseViewModel
     {
         public string Share { get; set; }
-        public override string Url => $"https://www.familyalbum.example/api/Endpoint/Image/{Item.FileID}";
+        public override string Url => Constants.WebService.Image + Item.FileID;
         public ICommand ShareItemCommand { get; set; }
 
         public ImageViewModel(GalleryContent galleryContent) : base(galleryContent)
@@ -51,8 +51,8 @@ namespace MiviLio.ViewModels
                             Item.Caption ?? string.Empty,
                             AppResources.ShareFile,
                             "image/jpeg",
-                            "com.familyalbum.app.homefolder.ShareFile.provider",
-                            $"MiviLioShare_{Item.FileID}.{"jpg"}",
+                            Constants.Sharing.Authority,
+                            string.Format(Constants.Sharing.ShareNameFormat, Item.FileID, "jpg"),
                             imageSource
                         );
                     },

@@ -8,7 +8,7 @@ namespace MiviLio.ViewModels
     /// </summary>
     public class VideoViewModel : GalleryContentItemBaseViewModel
     {
-        public override string Url => $"https://www.familyalbum.example/api/Endpoint/Video/{Item.FileID}";
+        public override string Url => Utilities.Constants.WebService.Video + Item.FileID;
         /// <summary>
         /// A new source is built on each read, always from the current Url.
         /// </summary>

@@ -50,7 +50,7 @@ namespace MiviLio.Views
         /// </summary>
         public void OnAddNew(object sender, EventArgs e)
         {
-            Xamarin.Forms.DependencyService.Get<MiviLio.Services.INavigationService>().NavigateToPage(@"https://www.gallery-site.example/Restricted/LoginByTicket?ReturnUrl=%2fRestricted%2fManageGalleryEntries%2f0&singleSignOnTicket=", true);
+            Xamarin.Forms.DependencyService.Get<MiviLio.Services.INavigationService>().NavigateToPage(MiviLio.Utilities.Constants.Website.GalleryCreateSsoLink, true);
         }
     }
 }

@@ -4,15 +4,11 @@ using Xamarin.Forms.Xaml;
 using MiviLio.Utilities;
 using MiviLio.Services;
 using MiviLio.ViewModels;
-using MiviLio.Views.Common;
-using MiviLio.Views.Components;
 
 using Plugin.Permissions;
 using Newtonsoft.Json;
 
-using MiviLio.Helpers;
 using PeldaRen.Entities.Shared;
-using MiviLio.LocalModel;
 
 namespace MiviLio.Views
 {

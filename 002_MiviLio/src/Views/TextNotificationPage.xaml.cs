@@ -41,7 +41,7 @@ namespace MiviLio.Views
         public void OnAddNew(object sender, EventArgs e)
         {
             var authenticationService = DependencyService.Get<INavigationService>();
-            authenticationService.NavigateToPage("https://www.webportal.example/Restricted/LoginByTicket?ReturnUrl=%2fTextMessage%2fDetails%2f0&singleSignOnTicket=", true);
+            authenticationService.NavigateToPage(Utilities.Constants.Website.TextMessageCreateSsoLink, true);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace MiviLio.Views
         public void OnAddNew(object sender, EventArgs e)
         {
             var navigationService = DependencyService.Get<INavigationService>();
-            navigationService.NavigateToPage("https://www.portal.example/Restricted/LoginByTicket?ReturnUrl=%2fTimeline%2fEdit%2f0&singleSignOnTicket=", true);
+            navigationService.NavigateToPage(Utilities.Constants.Website.TimelineCreateSsoLink, true);
         }
     }
 }

@@ -1,0 +1,10 @@
+// Stand-in for FFImageLoading.Cache.CacheType.
+namespace FFImageLoading.Cache
+{
+    public enum CacheType
+    {
+        Memory,
+        Disk,
+        All
+    }
+}

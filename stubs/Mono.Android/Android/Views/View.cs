@@ -1,0 +1,121 @@
+// Stand-in for Android.Views View and ViewGroup: a tree of views with padding, visibility and
+// clicks (PerformClick is how the screen's touch reaches a view).
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Content.Res;
+
+namespace Android.Views
+{
+    public class View : Java.Lang.Object
+    {
+        public View(Context context)
+        {
+            Context = context;
+        }
+
+        public Context Context { get; }
+
+        public int Id { get; set; }
+
+        public ViewStates Visibility { get; set; }
+
+        public bool Enabled { get; set; } = true;
+
+        public ViewGroup Parent { get; internal set; }
+
+        public ViewGroup.LayoutParams LayoutParameters { get; set; }
+
+        public ColorStateList BackgroundTintList { get; set; }
+
+        public int PaddingLeft { get; private set; }
+
+        public int PaddingTop { get; private set; }
+
+        public int PaddingRight { get; private set; }
+
+        public int PaddingBottom { get; private set; }
+
+        public event EventHandler Click;
+
+        public void SetPadding(int left, int top, int right, int bottom)
+        {
+            PaddingLeft = left;
+            PaddingTop = top;
+            PaddingRight = right;
+            PaddingBottom = bottom;
+        }
+
+        /// <summary>Raises Click as a tap would; false when nobody listens or the view is disabled.</summary>
+        public virtual bool PerformClick()
+        {
+            if (Click == null || !Enabled) return false;
+            Click(this, EventArgs.Empty);
+            return true;
+        }
+    }
+
+    public enum ViewStates
+    {
+        Visible = 0,
+        Invisible = 4,
+        Gone = 8,
+    }
+
+    public class ViewGroup : View
+    {
+        private readonly List<View> _children = new List<View>();
+
+        public ViewGroup(Context context)
+            : base(context)
+        {
+        }
+
+        public bool ClipToPadding { get; private set; } = true;
+
+        public int ChildCount => _children.Count;
+
+        public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
+
+        public void SetClipToPadding(bool clipToPadding) => ClipToPadding = clipToPadding;
+
+        public virtual void AddView(View child)
+        {
+            if (child.Parent != null) throw new InvalidOperationException("The specified child already has a parent.");
+            child.Parent = this;
+            _children.Add(child);
+        }
+
+        public void AddView(View child, LayoutParams layoutParams)
+        {
+            child.LayoutParameters = layoutParams;
+            AddView(child);
+        }
+
+        public virtual void RemoveView(View child)
+        {
+            if (_children.Remove(child)) child.Parent = null;
+        }
+
+        public void RemoveAllViews()
+        {
+            foreach (var child in _children.ToArray()) RemoveView(child);
+        }
+
+        public class LayoutParams : Java.Lang.Object
+        {
+            public const int MatchParent = -1;
+            public const int WrapContent = -2;
+
+            public LayoutParams(int width, int height)
+            {
+                Width = width;
+                Height = height;
+            }
+
+            public int Width { get; set; }
+
+            public int Height { get; set; }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for Xamarin.Auth.Account: a user name and its properties.
+using System.Collections.Generic;
+
+namespace Xamarin.Auth
+{
+    public class Account
+    {
+        public Account()
+            : this(string.Empty)
+        {
+        }
+
+        public Account(string username)
+            : this(username, null)
+        {
+        }
+
+        public Account(string username, IDictionary<string, string> properties)
+        {
+            Username = username;
+            Properties = properties == null ? new Dictionary<string, string>() : new Dictionary<string, string>(properties);
+        }
+
+        public string Username { get; set; }
+
+        public Dictionary<string, string> Properties { get; private set; }
+    }
+}
