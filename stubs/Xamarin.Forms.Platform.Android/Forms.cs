@@ -26,6 +26,7 @@ namespace Xamarin.Forms
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
+            DependencyService.Register<IDeserializer, PropertiesDeserializer>();
             // Renderers, effects and [Dependency] implementations of every loaded assembly.
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             IsInitialized = true;

@@ -1,8 +1,10 @@
 // Stand-in for the Android platform's page presentation (Platform and the page renderers): shows
 // the application's pages, raises their appearing/disappearing, shows alerts and creates the
 // exported renderers for the shown elements.
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Android.App;
 using Android.StandIn;
 using Xamarin.Forms.Internals;
@@ -26,9 +28,33 @@ namespace Xamarin.Forms.Platform.Android
 
         static Presenter()
         {
+            Subscribe();
+            Phone.Booted += (sender, args) => Phone.Main.Invoke(() =>
+            {
+                Reset();
+                ForgetLastRun();
+                Subscribe();
+            });
+        }
+
+        private static void Subscribe()
+        {
             MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, arguments) => { lock (Alerts) Alerts.Add(arguments); });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName, (page, arguments) => { lock (Alerts) Alerts.Add(arguments); });
-            Phone.Booted += (sender, args) => Reset();
+        }
+
+        // A boot starts a new process: Forms forgets the last run's message subscribers and the
+        // services DependencyService created (internals: no public call does this).
+        private static void ForgetLastRun()
+        {
+            const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+            var clear = typeof(MessagingCenter).GetMethod("ClearSubscribers", Hidden);
+            clear.Invoke(clear.IsStatic ? null : MessagingCenter.Instance, null);
+            var implementations = (IDictionary)typeof(DependencyService).GetField("DependencyImplementations", Hidden).GetValue(null);
+            foreach (var data in implementations.Values)
+            {
+                if (data != null && data.GetType().GetProperty("ImplementorType").GetValue(data) != null) data.GetType().GetProperty("GlobalInstance").SetValue(data, null);
+            }
         }
 
         internal static void Show(Activity activity, Application application)

@@ -37,6 +37,7 @@ namespace Xamarin.Forms.Platform.Android
         public static string Show() => Phone.Main.Invoke(() =>
         {
             var text = new StringBuilder();
+            if (Presenter.Activity == null || Presenter.Activity.IsFinishing) text.AppendLine("(the app is not shown)");
             Print(Read(), text);
             foreach (var alert in Alerts())
             {
@@ -250,8 +251,9 @@ namespace Xamarin.Forms.Platform.Android
 
         private static List<Line> Read()
         {
-            Presenter.UpdateRenderers();
             var reader = new Reader();
+            if (Presenter.Activity == null || Presenter.Activity.IsFinishing) return reader.Lines;
+            Presenter.UpdateRenderers();
             reader.Page(Presenter.Displayed());
             return reader.Lines;
         }

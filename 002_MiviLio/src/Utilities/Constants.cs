@@ -132,9 +132,10 @@ namespace MiviLio.Utilities
         public static class Authentication
         {
             /// <summary>
-            /// The Android redirect URI uses this scheme, so the two must change together.
+            /// The Android redirect URI uses this scheme, so the two must change together. A URI
+            /// scheme takes no underscore, so the client ID stands here in lower case with hyphens.
             /// </summary>
-            public const string AndroidDataScheme = "com.googleusercontent.apps.YOUR_GOOGLE_CLIENT_ID";
+            public const string AndroidDataScheme = "com.googleusercontent.apps.your-google-client-id";
             internal const string Scope = "https://www.googleapis.com/auth/userinfo.email";
             internal const string AuthorizeUrl = "https://accounts.google.com/o/oauth2/auth";
             internal const string AccessTokenUrl = "https://www.googleapis.com/oauth2/v4/token";

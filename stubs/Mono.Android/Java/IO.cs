@@ -13,25 +13,9 @@ namespace Java.IO
             Path = System.IO.Path.Combine(parent.Path, child);
         }
 
-        public File(string parent, string child)
-        {
-            Path = System.IO.Path.Combine(parent, child);
-        }
-
         public string Path { get; }
 
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
-
-        public string Name => System.IO.Path.GetFileName(Path);
-
-        public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
-
-        public bool Mkdirs()
-        {
-            if (Exists()) return false;
-            System.IO.Directory.CreateDirectory(Path);
-            return true;
-        }
 
         public override string ToString() => Path;
     }

@@ -25,8 +25,6 @@ namespace Java.Util
 
         public string Country { get; }
 
-        public string ToLanguageTag() => Country.Length == 0 ? Language : Language + "-" + Country;
-
         public override string ToString() => Country.Length == 0 ? Language : Language + "_" + Country;
     }
 }

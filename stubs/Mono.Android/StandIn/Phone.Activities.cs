@@ -263,22 +263,35 @@ namespace Android.StandIn
                 if (_appTypes != null) return _appTypes;
                 var self = typeof(Phone).Assembly.GetName().Name;
                 var assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToList();
-                foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                var types = TypesOf(assemblies, self);
+                if (!types.Any(IsMainLauncher))
                 {
-                    var name = Path.GetFileNameWithoutExtension(file);
-                    if (assemblies.Any(a => a.GetName().Name == name)) continue;
-                    try { assemblies.Add(Assembly.LoadFrom(file)); }
-                    catch (Exception) { /* not an assembly of ours */ }
+                    // The app is not loaded yet: load what lies beside it.
+                    foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                    {
+                        var name = Path.GetFileNameWithoutExtension(file);
+                        if (assemblies.Any(a => a.GetName().Name == name)) continue;
+                        try { assemblies.Add(Assembly.LoadFrom(file)); }
+                        catch (Exception) { /* not an assembly of ours */ }
+                    }
+                    types = TypesOf(assemblies, self);
                 }
-                var types = new List<Type>();
-                foreach (var assembly in assemblies.Where(a => a.GetReferencedAssemblies().Any(r => r.Name == self)))
-                {
-                    try { types.AddRange(assembly.GetTypes()); }
-                    catch (ReflectionTypeLoadException exception) { types.AddRange(exception.Types.Where(t => t != null)); }
-                }
-                if (types.Any(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)) _appTypes = types;
+                if (types.Any(IsMainLauncher)) _appTypes = types;
                 return types;
             }
+        }
+
+        private static bool IsMainLauncher(Type type) => type.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true;
+
+        private static List<Type> TypesOf(IEnumerable<Assembly> assemblies, string binding)
+        {
+            var types = new List<Type>();
+            foreach (var assembly in assemblies.Where(a => a.GetReferencedAssemblies().Any(r => r.Name == binding)))
+            {
+                try { types.AddRange(assembly.GetTypes()); }
+                catch (ReflectionTypeLoadException exception) { types.AddRange(exception.Types.Where(t => t != null)); }
+            }
+            return types;
         }
     }
 }

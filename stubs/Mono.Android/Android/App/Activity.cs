@@ -17,8 +17,6 @@ namespace Android.App
 
         public bool IsFinishing { get; internal set; }
 
-        public bool IsDestroyed { get; internal set; }
-
         internal bool Resumed;
         internal Activity ResultTo;
         internal int RequestCode = -1;
@@ -90,7 +88,7 @@ namespace Android.App
         internal void PerformCreate(Bundle state) { OnCreate(state); OnStart(); }
         internal void PerformResume() { Resumed = true; OnResume(); }
         internal void PerformPause() { Resumed = false; OnPause(); }
-        internal void PerformDestroy() { OnStop(); OnDestroy(); IsDestroyed = true; }
+        internal void PerformDestroy() { OnStop(); OnDestroy(); }
         internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }

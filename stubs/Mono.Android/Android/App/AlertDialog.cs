@@ -70,8 +70,6 @@ namespace Android.App
 
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add((DialogButtonType.Negative, text, handler)); return this; }
 
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add((DialogButtonType.Neutral, text, handler)); return this; }
-
             public AlertDialog Create()
             {
                 var dialog = new AlertDialog(_context) { Title = _title, Message = _message };

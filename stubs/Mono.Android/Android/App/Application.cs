@@ -7,9 +7,5 @@ namespace Android.App
     {
         /// <summary>The application context of the running app.</summary>
         public static Android.Content.Context Context => Phone.ApplicationContext;
-
-        public virtual void OnCreate()
-        {
-        }
     }
 }

@@ -53,10 +53,5 @@ namespace Android.App
                 }
             }
         }
-
-        public NotificationChannel GetNotificationChannel(string channelId)
-        {
-            lock (Channels) return Channels.TryGetValue(channelId, out var channel) ? channel : null;
-        }
     }
 }

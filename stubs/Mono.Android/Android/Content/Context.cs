@@ -9,8 +9,6 @@ namespace Android.Content
     public abstract class Context : Java.Lang.Object
     {
         public const string NotificationService = "notification";
-        public const string ConnectivityService = "connectivity";
-        public const string InputMethodService = "input_method";
 
         private ContentResolver _contentResolver;
 
@@ -21,8 +19,6 @@ namespace Android.Content
         public virtual PackageManager PackageManager => new PackageManager();
 
         public virtual ContentResolver ContentResolver => _contentResolver ?? (_contentResolver = new ContentResolver());
-
-        public virtual Res.Resources Resources => new Res.Resources();
 
         /// <summary>The app's private files folder (Environment Personal).</summary>
         public virtual Java.IO.File FilesDir => Folder(Phone.AppFolder);
@@ -43,7 +39,5 @@ namespace Android.Content
         public virtual ComponentName StartService(Intent service) => Phone.StartService(this, service);
 
         public virtual Permission CheckSelfPermission(string permission) => Phone.CheckPermission(permission);
-
-        public virtual string GetString(int resId) => resId.ToString();
     }
 }

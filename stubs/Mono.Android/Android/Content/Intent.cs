@@ -18,7 +18,6 @@ namespace Android.Content
         public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryOpenable = "android.intent.category.OPENABLE";
         public const string ExtraStream = "android.intent.extra.STREAM";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
@@ -46,18 +45,6 @@ namespace Android.Content
         public Intent(Context packageContext, Type type)
         {
             Component = new ComponentName(packageContext, type);
-        }
-
-        public Intent(Intent other)
-        {
-            Action = other.Action;
-            Data = other.Data;
-            Type = other.Type;
-            Flags = other.Flags;
-            Component = other.Component;
-            ClipData = other.ClipData;
-            _categories.AddRange(other._categories);
-            if (other.Extras != null) Extras = new Bundle(other.Extras);
         }
 
         public string Action { get; set; }
@@ -91,17 +78,11 @@ namespace Android.Content
 
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 
-        public Intent SetClass(Context packageContext, Type type) { Component = new ComponentName(packageContext, type); return this; }
-
         public Intent AddCategory(string category)
         {
             if (!_categories.Contains(category)) _categories.Add(category);
             return this;
         }
-
-        public bool HasCategory(string category) => _categories.Contains(category);
-
-        public bool HasExtra(string name) => Extras != null && Extras.ContainsKey(name);
 
         private Intent Put(string name, object value)
         {
@@ -116,8 +97,6 @@ namespace Android.Content
 
         public Intent PutExtra(string name, int value) => Put(name, value);
 
-        public Intent PutExtra(string name, long value) => Put(name, value);
-
         public Intent PutExtra(string name, IParcelable value) => Put(name, value);
 
         public Intent PutExtras(Bundle extras)
@@ -128,17 +107,9 @@ namespace Android.Content
 
         public Intent PutParcelableArrayListExtra(string name, IList<IParcelable> value) => Put(name, new List<IParcelable>(value));
 
-        public Intent PutStringArrayListExtra(string name, IList<string> value) => Put(name, new List<string>(value));
-
         public string GetStringExtra(string name) => Extras?.GetString(name);
 
-        public bool GetBooleanExtra(string name, bool defaultValue) => Extras == null ? defaultValue : Extras.GetBoolean(name, defaultValue);
-
-        public int GetIntExtra(string name, int defaultValue) => Extras == null ? defaultValue : Extras.GetInt(name, defaultValue);
-
         public IParcelable GetParcelableExtra(string name) => Extras?.GetParcelable(name);
-
-        public System.Collections.IList GetParcelableArrayListExtra(string name) => Extras?.GetParcelableArrayList(name);
 
         /// <summary>Wraps the target in an ACTION_CHOOSER intent with the title.</summary>
         public static Intent CreateChooser(Intent target, string title)
@@ -160,13 +131,9 @@ namespace Android.Content
     {
         GrantReadUriPermission = 0x1,
         GrantWriteUriPermission = 0x2,
-        NoHistory = 0x40000000,
         SingleTop = 0x20000000,
         NewTask = 0x10000000,
-        MultipleTask = 0x8000000,
         ClearTop = 0x4000000,
-        ClearTask = 0x8000,
-        ReorderToFront = 0x20000,
     }
 
     /// <summary>Names an application component (here: the activity's class).</summary>
@@ -197,8 +164,6 @@ namespace Android.Content
             _items.Add(item);
         }
 
-        public static ClipData NewRawUri(string label, Android.Net.Uri uri) => new ClipData(label, new[] { "text/uri-list" }, new Item(uri));
-
         public string Label { get; }
 
         public string[] MimeTypes { get; }
@@ -216,14 +181,7 @@ namespace Android.Content
                 Uri = uri;
             }
 
-            public Item(string text)
-            {
-                Text = text;
-            }
-
             public Android.Net.Uri Uri { get; }
-
-            public string Text { get; }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Android.Database.ICursor: rows of string columns answered by a content provider.
+// Stand-in for Android.Database.ICursor: rows of columns answered by a content provider.
 using System;
 using System.Collections.Generic;
 
@@ -7,16 +7,10 @@ namespace Android.Database
     public interface ICursor : IDisposable
     {
         int Count { get; }
-        int Position { get; }
-        string[] GetColumnNames();
         int GetColumnIndex(string columnName);
-        int GetColumnIndexOrThrow(string columnName);
         bool MoveToFirst();
         bool MoveToNext();
-        bool MoveToPosition(int position);
         string GetString(int columnIndex);
-        int GetInt(int columnIndex);
-        long GetLong(int columnIndex);
         void Close();
     }
 
@@ -25,6 +19,7 @@ namespace Android.Database
     {
         private readonly string[] _columns;
         private readonly List<object[]> _rows = new List<object[]>();
+        private int _position = -1;
 
         public MatrixCursor(string[] columnNames)
         {
@@ -35,40 +30,23 @@ namespace Android.Database
 
         public int Count => _rows.Count;
 
-        public int Position { get; private set; } = -1;
-
-        public string[] GetColumnNames() => _columns;
-
         public int GetColumnIndex(string columnName) => Array.IndexOf(_columns, columnName);
 
-        public int GetColumnIndexOrThrow(string columnName)
+        public bool MoveToFirst() => MoveTo(0);
+
+        public bool MoveToNext() => MoveTo(_position + 1);
+
+        private bool MoveTo(int position)
         {
-            int index = GetColumnIndex(columnName);
-            if (index < 0) throw new ArgumentException("column '" + columnName + "' does not exist");
-            return index;
+            _position = Math.Min(position, _rows.Count);
+            return _position < _rows.Count;
         }
 
-        public bool MoveToPosition(int position)
+        public string GetString(int columnIndex)
         {
-            Position = Math.Max(-1, Math.Min(position, _rows.Count));
-            return Position >= 0 && Position < _rows.Count;
+            if (_position < 0 || _position >= _rows.Count) throw new InvalidOperationException("CursorIndexOutOfBoundsException: Index " + _position + " requested, with a size of " + _rows.Count);
+            return _rows[_position][columnIndex]?.ToString();
         }
-
-        public bool MoveToFirst() => MoveToPosition(0);
-
-        public bool MoveToNext() => MoveToPosition(Position + 1);
-
-        private object Value(int columnIndex)
-        {
-            if (Position < 0 || Position >= _rows.Count) throw new InvalidOperationException("CursorIndexOutOfBoundsException: Index " + Position + " requested, with a size of " + _rows.Count);
-            return _rows[Position][columnIndex];
-        }
-
-        public string GetString(int columnIndex) => Value(columnIndex)?.ToString();
-
-        public int GetInt(int columnIndex) => Convert.ToInt32(Value(columnIndex) ?? 0);
-
-        public long GetLong(int columnIndex) => Convert.ToInt64(Value(columnIndex) ?? 0);
 
         public void Close()
         {

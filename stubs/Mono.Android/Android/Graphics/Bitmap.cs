@@ -87,18 +87,6 @@ namespace Android.Graphics
             var pixels = SKBitmap.Decode(new ReadOnlySpan<byte>(data, offset, length));
             return pixels == null ? null : new Bitmap(pixels);
         }
-
-        public static Bitmap DecodeStream(Stream stream)
-        {
-            var pixels = SKBitmap.Decode(stream);
-            return pixels == null ? null : new Bitmap(pixels);
-        }
-
-        public static Bitmap DecodeFile(string pathName)
-        {
-            var pixels = SKBitmap.Decode(pathName);
-            return pixels == null ? null : new Bitmap(pixels);
-        }
     }
 
     public class Matrix : Java.Lang.Object
@@ -109,18 +97,6 @@ namespace Android.Graphics
         public bool PostRotate(float degrees)
         {
             Value = Value.PostConcat(SKMatrix.CreateRotationDegrees(degrees));
-            return true;
-        }
-
-        public bool PostScale(float sx, float sy)
-        {
-            Value = Value.PostConcat(SKMatrix.CreateScale(sx, sy));
-            return true;
-        }
-
-        public bool PostTranslate(float dx, float dy)
-        {
-            Value = Value.PostConcat(SKMatrix.CreateTranslation(dx, dy));
             return true;
         }
     }

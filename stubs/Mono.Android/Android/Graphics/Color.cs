@@ -11,11 +11,6 @@ namespace Android.Graphics
             A = (byte)a;
         }
 
-        public Color(int argb)
-            : this((argb >> 16) & 0xff, (argb >> 8) & 0xff, argb & 0xff, (argb >> 24) & 0xff)
-        {
-        }
-
         public byte A { get; set; }
 
         public byte R { get; set; }
@@ -25,16 +20,6 @@ namespace Android.Graphics
         public byte B { get; set; }
 
         public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
-
-        public static Color Argb(int a, int r, int g, int b) => new Color(r, g, b, a);
-
-        public static Color Rgb(int r, int g, int b) => new Color(r, g, b);
-
-        public static Color Transparent => new Color(0, 0, 0, 0);
-
-        public static Color Black => new Color(0, 0, 0);
-
-        public static Color White => new Color(255, 255, 255);
 
         public override string ToString() => $"#{ToArgb():X8}";
     }

@@ -11,22 +11,16 @@ namespace Android.Media
     public class ExifInterface : Java.Lang.Object
     {
         public const string TagDatetime = "DateTime";
-        public const string TagDatetimeOriginal = "DateTimeOriginal";
         public const string TagOrientation = "Orientation";
         public const string TagGpsLatitude = "GPSLatitude";
         public const string TagGpsLatitudeRef = "GPSLatitudeRef";
         public const string TagGpsLongitude = "GPSLongitude";
         public const string TagGpsLongitudeRef = "GPSLongitudeRef";
-        public const string TagMake = "Make";
-        public const string TagModel = "Model";
 
         private static readonly Dictionary<string, int> Tags = new Dictionary<string, int>
         {
             [TagDatetime] = ExifDirectoryBase.TagDateTime,
-            [TagDatetimeOriginal] = ExifDirectoryBase.TagDateTimeOriginal,
             [TagOrientation] = ExifDirectoryBase.TagOrientation,
-            [TagMake] = ExifDirectoryBase.TagMake,
-            [TagModel] = ExifDirectoryBase.TagModel,
             [TagGpsLatitude] = GpsDirectory.TagLatitude,
             [TagGpsLatitudeRef] = GpsDirectory.TagLatitudeRef,
             [TagGpsLongitude] = GpsDirectory.TagLongitude,
@@ -38,11 +32,6 @@ namespace Android.Media
         public ExifInterface(Stream inputStream)
         {
             _directories = ImageMetadataReader.ReadMetadata(inputStream);
-        }
-
-        public ExifInterface(string filename)
-        {
-            _directories = ImageMetadataReader.ReadMetadata(filename);
         }
 
         /// <summary>The tag's value as text; null when the image lacks it.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Android.Net.Uri: a parsed URI reference (scheme, authority, path, query, fragment).
+// Stand-in for Android.Net.Uri: a parsed URI reference (scheme, authority, path).
 using System;
 using System.Collections.Generic;
 using Android.OS;
@@ -12,13 +12,7 @@ namespace Android.Net
         private Uri(string text)
         {
             _text = text;
-            var rest = text;
-            int hash = rest.IndexOf('#');
-            if (hash >= 0)
-            {
-                Fragment = Decode(rest.Substring(hash + 1));
-                rest = rest.Substring(0, hash);
-            }
+            var rest = text.Split('#')[0];
             int colon = rest.IndexOf(':');
             int stop = rest.IndexOfAny(new[] { '/', '?' });
             if (colon > 0 && (stop < 0 || colon < stop))
@@ -26,13 +20,7 @@ namespace Android.Net
                 Scheme = rest.Substring(0, colon);
                 rest = rest.Substring(colon + 1);
             }
-            SchemeSpecificPart = Decode(rest);
-            int question = rest.IndexOf('?');
-            if (question >= 0)
-            {
-                EncodedQuery = rest.Substring(question + 1);
-                rest = rest.Substring(0, question);
-            }
+            rest = rest.Split('?')[0];
             if (rest.StartsWith("//"))
             {
                 rest = rest.Substring(2);
@@ -47,12 +35,7 @@ namespace Android.Net
 
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
 
-        public static Uri WithAppendedPath(Uri baseUri, string pathSegment)
-            => new Uri(baseUri._text.TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment));
-
         public string Scheme { get; }
-
-        public string SchemeSpecificPart { get; }
 
         public string Authority { get; }
 
@@ -71,18 +54,12 @@ namespace Android.Net
 
         public string Path => string.IsNullOrEmpty(EncodedPath) ? null : Decode(EncodedPath);
 
-        public string EncodedQuery { get; }
-
-        public string Query => EncodedQuery == null ? null : Decode(EncodedQuery);
-
-        public string Fragment { get; }
-
         public IList<string> PathSegments
         {
             get
             {
                 var segments = new List<string>();
-                foreach (var part in (EncodedPath ?? string.Empty).Split('/'))
+                foreach (var part in EncodedPath.Split('/'))
                 {
                     if (part.Length > 0) segments.Add(Decode(part));
                 }
@@ -97,18 +74,6 @@ namespace Android.Net
                 var segments = PathSegments;
                 return segments.Count == 0 ? null : segments[segments.Count - 1];
             }
-        }
-
-        public string GetQueryParameter(string key)
-        {
-            if (EncodedQuery == null) return null;
-            foreach (var pair in EncodedQuery.Split('&'))
-            {
-                int equals = pair.IndexOf('=');
-                var name = Decode(equals < 0 ? pair : pair.Substring(0, equals));
-                if (name == key) return equals < 0 ? string.Empty : Decode(pair.Substring(equals + 1).Replace('+', ' '));
-            }
-            return null;
         }
 
         public override string ToString() => _text;

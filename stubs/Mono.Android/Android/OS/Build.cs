@@ -9,17 +9,11 @@ namespace Android.OS
 
         public static string Model => Phone.Model;
 
-        public static string Brand => Phone.Manufacturer;
-
-        public static string Device => Phone.Model;
-
         public class VERSION
         {
             public static string Release => Phone.AndroidRelease;
 
             public static BuildVersionCodes SdkInt => (BuildVersionCodes)Phone.SdkLevel;
-
-            public static int Sdk => Phone.SdkLevel;
         }
     }
 

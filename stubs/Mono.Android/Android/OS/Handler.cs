@@ -12,17 +12,10 @@ namespace Android.OS
 
         /// <summary>The main looper on the main thread; null elsewhere (no other thread loops).</summary>
         public static Looper MyLooper() => Phone.Main != null && Phone.Main.IsMainThread ? Main : null;
-
-        public bool IsCurrentThread => MyLooper() == this;
     }
 
     public class Handler : Java.Lang.Object
     {
-        public Handler()
-            : this(Looper.MyLooper() ?? throw new InvalidOperationException("Can't create handler inside thread that has not called Looper.prepare()"))
-        {
-        }
-
         public Handler(Looper looper)
         {
             Looper = looper;
@@ -39,12 +32,6 @@ namespace Android.OS
         public bool Post(Action action)
         {
             Phone.Main.Post(action);
-            return true;
-        }
-
-        public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis)
-        {
-            Phone.Main.PostDelayed(r.Run, TimeSpan.FromMilliseconds(delayMillis));
             return true;
         }
 

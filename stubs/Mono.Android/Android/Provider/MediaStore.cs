@@ -4,13 +4,10 @@ namespace Android.Provider
     public static class BaseColumns
     {
         public const string Id = "_id";
-        public const string Count = "_count";
     }
 
     public sealed class MediaStore
     {
-        public const string ExtraOutput = "output";
-
         public static class MediaColumns
         {
             public const string Data = "_data";
@@ -33,11 +30,6 @@ namespace Android.Provider
             {
                 public static Android.Net.Uri ExternalContentUri { get; } = Android.Net.Uri.Parse("content://media/external/video/media");
             }
-        }
-
-        public sealed class Files
-        {
-            public static Android.Net.Uri GetContentUri(string volumeName) => Android.Net.Uri.Parse($"content://media/{volumeName}/file");
         }
     }
 }

@@ -1,9 +1,8 @@
-// Stand-in for Android.Support.V4.Content.FileProvider (and ContextCompat): content URIs for the
+// Stand-in for Android.Support.V4.Content.FileProvider: content URIs for the
 // app's own files under an authority the manifest declares.
 using System;
 using System.IO;
 using Android.Content;
-using Android.Content.PM;
 using Android.StandIn;
 
 namespace Android.Support.V4.Content
@@ -37,7 +36,8 @@ namespace Android.Support.V4.Content
             if (segments.Count < 2) return null;
             foreach (var (name, root) in Roots(Phone.ApplicationContext))
             {
-                if (name == segments[0]) return Path.Combine(root, string.Join("/", System.Linq.Enumerable.Skip(segments, 1)));
+                var path = Path.GetFullPath(Path.Combine(root, string.Join("/", System.Linq.Enumerable.Skip(segments, 1))));
+                if (name == segments[0]) return path.StartsWith(root + Path.DirectorySeparatorChar) ? path : null;
             }
             return null;
         }
@@ -45,23 +45,6 @@ namespace Android.Support.V4.Content
         // Cache first: it lies inside the files folder here.
         private static (string name, string root)[] Roots(Context context)
             => new[] { ("cache", context.CacheDir.AbsolutePath), ("files", context.FilesDir.AbsolutePath) };
-    }
-
-    public class ContextCompat
-    {
-        public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
-    }
-}
-
-namespace Android.Support.V4.App
-{
-    public class ActivityCompat : Android.Support.V4.Content.ContextCompat
-    {
-        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode)
-            => activity.RequestPermissions(permissions, requestCode);
-
-        public static bool ShouldShowRequestPermissionRationale(Android.App.Activity activity, string permission)
-            => activity.ShouldShowRequestPermissionRationale(permission);
     }
 }
 

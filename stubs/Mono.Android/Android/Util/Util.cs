@@ -1,4 +1,4 @@
-// Stand-in for Android.Util: Log (the device's logcat) and DisplayMetrics.
+// Stand-in for Android.Util.Log: the device's logcat.
 using System;
 using System.Collections.Generic;
 
@@ -24,20 +24,5 @@ namespace Android.Util
         public static int Warn(string tag, string message) => Write("W", tag, message);
 
         public static int Error(string tag, string message) => Write("E", tag, message);
-
-        public static int Verbose(string tag, string message) => Write("V", tag, message);
-    }
-
-    public class DisplayMetrics : Java.Lang.Object
-    {
-        public int WidthPixels { get; set; }
-
-        public int HeightPixels { get; set; }
-
-        public float Density { get; set; }
-
-        public float ScaledDensity { get; set; }
-
-        public int DensityDpi { get; set; }
     }
 }

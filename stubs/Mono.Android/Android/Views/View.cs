@@ -16,15 +16,11 @@ namespace Android.Views
 
         public Context Context { get; }
 
-        public int Id { get; set; }
-
         public ViewStates Visibility { get; set; }
 
         public bool Enabled { get; set; } = true;
 
         public ViewGroup Parent { get; internal set; }
-
-        public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
         public ColorStateList BackgroundTintList { get; set; }
 
@@ -86,36 +82,9 @@ namespace Android.Views
             _children.Add(child);
         }
 
-        public void AddView(View child, LayoutParams layoutParams)
-        {
-            child.LayoutParameters = layoutParams;
-            AddView(child);
-        }
-
         public virtual void RemoveView(View child)
         {
             if (_children.Remove(child)) child.Parent = null;
-        }
-
-        public void RemoveAllViews()
-        {
-            foreach (var child in _children.ToArray()) RemoveView(child);
-        }
-
-        public class LayoutParams : Java.Lang.Object
-        {
-            public const int MatchParent = -1;
-            public const int WrapContent = -2;
-
-            public LayoutParams(int width, int height)
-            {
-                Width = width;
-                Height = height;
-            }
-
-            public int Width { get; set; }
-
-            public int Height { get; set; }
         }
     }
 }

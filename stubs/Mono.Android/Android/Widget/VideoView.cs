@@ -43,8 +43,6 @@ namespace Android.Widget
 
         public int CurrentPosition => IsPlaying ? Math.Min(Duration, _position + (int)(DateTime.UtcNow - _startedAt).TotalMilliseconds) : _position;
 
-        public void SetVideoPath(string path) => SetVideoURI(Android.Net.Uri.Parse(path));
-
         public void SetVideoURI(Android.Net.Uri uri) => SetVideoURI(uri, null);
 
         public void SetVideoURI(Android.Net.Uri uri, IDictionary<string, string> headers)
@@ -132,14 +130,6 @@ namespace Android.Widget
             if (!IsPlaying) return;
             _position = CurrentPosition;
             IsPlaying = false;
-        }
-
-        public void SeekTo(int msec)
-        {
-            bool playing = IsPlaying;
-            Pause();
-            _position = Math.Max(0, msec);
-            if (playing) Start();
         }
 
         public void StopPlayback()

@@ -73,11 +73,7 @@ namespace Android.Widget
         /// <summary>The drawable resource id shown; 0 when none.</summary>
         public int ImageResource { get; private set; }
 
-        public Android.Graphics.Bitmap ImageBitmap { get; private set; }
-
         public void SetImageResource(int resId) => ImageResource = resId;
-
-        public void SetImageBitmap(Android.Graphics.Bitmap bitmap) => ImageBitmap = bitmap;
     }
 
     public class ImageButton : ImageView

@@ -17,8 +17,6 @@ namespace Android.Content.PM
             return new PackageInfo { PackageName = package.Name, VersionName = package.VersionName, VersionCode = package.VersionCode };
         }
 
-        public Permission CheckPermission(string permName, string packageName) => Phone.CheckPermission(permName);
-
         public class NameNotFoundException : Exception
         {
             public NameNotFoundException(string name) : base(name)
@@ -34,8 +32,6 @@ namespace Android.Content.PM
         public string VersionName { get; set; }
 
         public int VersionCode { get; set; }
-
-        public long LongVersionCode => VersionCode;
     }
 
     [Flags]
@@ -70,12 +66,5 @@ namespace Android.Content.PM
         UiMode = 0x200,
         ScreenSize = 0x400,
         SmallestScreenSize = 0x800,
-    }
-
-    public enum ScreenOrientation
-    {
-        Unspecified = -1,
-        Landscape = 0,
-        Portrait = 1,
     }
 }
