@@ -18,6 +18,29 @@ namespace MiviLio.Launcher
 
         public static int Main(string[] args)
         {
+            int started = Start(args);
+            if (started != 0) return started;
+            Console.Write(Screen.Show());
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (line.Trim() == "quit") break;
+                try
+                {
+                    Console.Write(Screen.Run(line));
+                }
+                catch (Exception exception)
+                {
+                    Console.WriteLine("? " + exception.Message);
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>Boots the device and launches MainActivity as the options say; tests call it in-process.</summary>
+        public static int Start(string[] args)
+        {
             string data = "/tmp/mivilio-device";
             string account = null;
             string locale = null;
@@ -56,21 +79,6 @@ namespace MiviLio.Launcher
 
             // The first start waits longer: the splash loads in the background.
             Phone.Main.WaitIdle(TimeSpan.FromSeconds(2), Screen.Timeout);
-            Console.Write(Screen.Show());
-
-            string line;
-            while ((line = Console.ReadLine()) != null)
-            {
-                if (line.Trim() == "quit") break;
-                try
-                {
-                    Console.Write(Screen.Run(line));
-                }
-                catch (Exception exception)
-                {
-                    Console.WriteLine("? " + exception.Message);
-                }
-            }
             return 0;
         }
 

@@ -1,0 +1,27 @@
+using Android.StandIn;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace MiviLio.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void SignedOutStartShowsSignInPageWithItsMenu()
+        {
+            var screen = TestDevice.Launch();
+            Assert.Contains("MiviLio 1.0", screen);
+            Assert.Contains("[entry Application password: ]", screen);
+            Assert.Contains("[Sign in with Google]", screen);
+
+            Assert.True(Screen.Menu());
+            var menu = Screen.Show();
+            Assert.Contains("- Sign in", menu);
+            Assert.Contains("- About", menu);
+            Assert.DoesNotContain("- Galleries", menu);
+
+            Assert.True(Screen.Tap("About"));
+            Assert.Contains("# About", Screen.Show());
+        }
+    }
+}
