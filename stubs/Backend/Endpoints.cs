@@ -101,10 +101,11 @@ namespace MiviLio.Backend
 
             api.MapPost("InsertGuestbookEntry", async (HttpContext c) =>
             {
-                var entry = (await ReadJson<LanguageContent<GuestbookEntry>>(c.Request))?.Content;
+                var content = await ReadJson<LanguageContent<GuestbookEntry>>(c.Request);
+                var entry = content?.Content;
                 if (string.IsNullOrWhiteSpace(entry?.Name) || (entry.Message ?? string.Empty).Trim().Length < 3)
                     return Error(400, "System.ArgumentException", "A guestbook entry needs a name and a message of at least 3 characters.");
-                return Json(store.InsertGuestbookEntry(entry, SessionOf(c)));
+                return Json(store.InsertGuestbookEntry(entry, SessionOf(c), content.LanguageCode));
             });
 
             api.MapPost("Upload", (Func<HttpContext, Task<IResult>>)(c => Upload(c, store)));

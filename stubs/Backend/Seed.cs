@@ -117,6 +117,8 @@ namespace MiviLio.Backend
         public string User { get; set; }
         public double Days { get; set; }
         [JsonIgnore] public DateTime Timestamp { get; set; }
+        /// <summary>The language the user wrote in, as the app sent it.</summary>
+        [JsonIgnore] public string Language { get; set; }
     }
 
     public class PlaceData

@@ -1,4 +1,4 @@
-// Stand-in for the MiviLio server's data layer: everything in memory, loaded from seed.json.
+// Stand-in for the MiviLio server's data layer: everything in memory, loaded from seed.json; sessions also in a file, so they outlive a restart.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,6 +76,12 @@ namespace MiviLio.Backend
             {
                 ChangeDates[(long)type] = now;
             }
+            foreach (var kept in ReadSessions())
+            {
+                var user = Users.FirstOrDefault(u => u.ID == kept.Value.user);
+                if (user != null)
+                    Sessions[kept.Key] = new Session { Token = kept.Key, User = user, Expires = kept.Value.expires };
+            }
         }
 
         /// <summary>The text in the language asked for, else English, else any.</summary>
@@ -100,6 +106,36 @@ namespace MiviLio.Backend
         }
 
         #region sessions
+
+        /// <summary>Sessions outlive the server's process, as in the real server's database: token, user ID and expiry.</summary>
+        private static string SessionsFile => Path.Combine(Path.GetTempPath(), "mivilio-backend-sessions.json");
+
+        /// <summary>The unexpired sessions in the file.</summary>
+        private static Dictionary<string, (long user, DateTime expires)> ReadSessions()
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<Dictionary<string, (long user, DateTime expires)>>(File.ReadAllText(SessionsFile))
+                    .Where(k => k.Value.expires > DateTime.Now).ToDictionary(k => k.Key, k => k.Value);
+            }
+            catch (Exception exception) when (exception is IOException || exception is JsonException)
+            {
+                return new Dictionary<string, (long, DateTime)>();
+            }
+        }
+
+        /// <summary>Adds this run's sessions to the file and drops the ended ones (written whole, then renamed).</summary>
+        private void KeepSessions(params string[] ended)
+        {
+            var kept = ReadSessions();
+            foreach (var token in ended)
+                kept.Remove(token);
+            foreach (var session in Sessions.Values)
+                kept[session.Token] = (session.User.ID, session.Expires);
+            var written = SessionsFile + "." + Guid.NewGuid().ToString("N");
+            File.WriteAllText(written, JsonConvert.SerializeObject(kept));
+            File.Move(written, SessionsFile, true);
+        }
 
         public (bool ok, string error, AuthenticationResult result) Authenticate(AuthenticationRequest request)
         {
@@ -128,6 +164,7 @@ namespace MiviLio.Backend
 
                 var session = new Session { Token = Guid.NewGuid().ToString("N"), User = user, Expires = DateTime.Now.AddDays(30), Request = request };
                 Sessions[session.Token] = session;
+                KeepSessions();
                 return (true, null, new AuthenticationResult
                 {
                     Success = true,
@@ -172,10 +209,12 @@ namespace MiviLio.Backend
         {
             lock (this)
             {
-                foreach (var s in Sessions.Values.Where(s => s == session || (!singleSession && s.User == session.User)).ToList())
+                var ended = Sessions.Values.Where(s => s == session || (!singleSession && s.User == session.User)).Select(s => s.Token).ToArray();
+                foreach (var token in ended)
                 {
-                    Sessions.Remove(s.Token);
+                    Sessions.Remove(token);
                 }
+                KeepSessions(ended);
             }
         }
 
@@ -236,7 +275,7 @@ namespace MiviLio.Backend
         {
             lock (this)
                 return Activities.Where(filter).OrderByDescending(a => a.Timestamp)
-                    .Select(a => ToContent(a, languageCode)).Where(c => c != null).ToList();
+                    .Select(a => ToContent(a, languageCode)).ToList();
         }
 
         /// <summary>True when no stored file has this content hash.</summary>
@@ -277,7 +316,7 @@ namespace MiviLio.Backend
             return entry;
         }
 
-        /// <summary>The activity with its item as Data; null when the item is gone.</summary>
+        /// <summary>The activity with its item as Data; "null" when the item is gone (the app drops such contents).</summary>
         private NotificationContent ToContent(ActivityData a, string languageCode)
         {
             object data = null;
@@ -299,8 +338,6 @@ namespace MiviLio.Backend
                     data = text == null ? null : ToNotification(text, languageCode);
                     break;
             }
-            if (data == null)
-                return null;
             return new NotificationContent { ID = a.ID, NotificationType = (long)a.Type, Data = JsonConvert.SerializeObject(data), User = a.User, Timestamp = a.Timestamp };
         }
 
@@ -308,18 +345,18 @@ namespace MiviLio.Backend
 
         #region storing
 
-        private void RecordActivity(NotificationTypes type, long reference, string user, DateTime timestamp)
+        private void RecordActivity(NotificationTypes type, long reference, string user, DateTime timestamp, string language = null)
         {
-            Activities.Add(new ActivityData { ID = Activities.Select(a => a.ID).DefaultIfEmpty().Max() + 1, Type = type, Ref = reference, User = user, Timestamp = timestamp });
+            Activities.Add(new ActivityData { ID = Activities.Select(a => a.ID).DefaultIfEmpty().Max() + 1, Type = type, Ref = reference, User = user, Timestamp = timestamp, Language = language });
         }
 
-        public long InsertGuestbookEntry(GuestbookEntry entry, Session session)
+        public long InsertGuestbookEntry(GuestbookEntry entry, Session session, string languageCode = null)
         {
             lock (this)
             {
                 var stored = new GuestbookEntry { ID = Guestbook.Select(g => g.ID).DefaultIfEmpty().Max() + 1, Name = entry.Name.Trim(), Message = entry.Message.Trim(), Date = DateTime.Now };
                 Guestbook.Add(stored);
-                RecordActivity(NotificationTypes.Guestbook, stored.ID, session.User.Name, stored.Date);
+                RecordActivity(NotificationTypes.Guestbook, stored.ID, session.User.Name, stored.Date, languageCode);
                 Touch(ChangeTrackingType.Guestbook, ChangeTrackingType.Notifications);
                 return stored.ID;
             }

@@ -66,7 +66,7 @@ namespace MiviLio.Launcher
 
             Phone.Boot(data);
             Phone.Account = account;
-            if (locale != null) Phone.Locale = locale;
+            Phone.Locale = locale ?? "en-US";
 
             var intent = LaunchIntent(shares);
             foreach (var extra in extras)

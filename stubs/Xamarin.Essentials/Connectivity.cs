@@ -21,6 +21,8 @@ namespace Xamarin.Essentials
                     Phone.Main.Post(() => ConnectivityChanged?.Invoke(null, args));
                 }
             };
+            // A boot starts a new process: the last run's handlers are gone.
+            Phone.Booted += (sender, e) => ConnectivityChanged = null;
         }
 
         public static NetworkAccess NetworkAccess => Phone.Online ? NetworkAccess.Internet : NetworkAccess.None;

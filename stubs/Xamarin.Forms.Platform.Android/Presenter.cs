@@ -37,10 +37,25 @@ namespace Xamarin.Forms.Platform.Android
             });
         }
 
+        // Only a page the platform shows (one with a renderer) gets its alert: a popped page's stays unanswered.
         private static void Subscribe()
         {
-            MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, arguments) => { lock (Alerts) Alerts.Add(arguments); });
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName, (page, arguments) => { lock (Alerts) Alerts.Add(arguments); });
+            MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, arguments) => { if (Shows(page)) lock (Alerts) Alerts.Add(arguments); });
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName, (page, arguments) => { if (Shows(page)) lock (Alerts) Alerts.Add(arguments); });
+        }
+
+        // The main page, the modal pages and what they contain.
+        private static bool Shows(Page page)
+        {
+            if (App == null) return false;
+            var shown = new List<Page>();
+            Collect(App.MainPage, shown);
+            foreach (var modal in App.NavigationProxy.ModalStack) Collect(modal, shown);
+            for (Element element = page; element != null; element = element.Parent)
+            {
+                if (element is Page owner && shown.Contains(owner)) return true;
+            }
+            return false;
         }
 
         // A boot starts a new process: Forms forgets the last run's message subscribers and the
@@ -51,9 +66,25 @@ namespace Xamarin.Forms.Platform.Android
             var clear = typeof(MessagingCenter).GetMethod("ClearSubscribers", Hidden);
             clear.Invoke(clear.IsStatic ? null : MessagingCenter.Instance, null);
             var implementations = (IDictionary)typeof(DependencyService).GetField("DependencyImplementations", Hidden).GetValue(null);
-            foreach (var data in implementations.Values)
+            var forgotten = new List<(object old, System.Type service)>();
+            foreach (DictionaryEntry entry in implementations)
             {
-                if (data != null && data.GetType().GetProperty("ImplementorType").GetValue(data) != null) data.GetType().GetProperty("GlobalInstance").SetValue(data, null);
+                var implementor = (System.Type)entry.Value?.GetType().GetProperty("ImplementorType").GetValue(entry.Value);
+                if (implementor == null) continue;
+                var instance = entry.Value.GetType().GetProperty("GlobalInstance");
+                if (instance.GetValue(entry.Value) is object old) forgotten.Add((old, (System.Type)entry.Key));
+                instance.SetValue(entry.Value, null);
+            }
+            // A static of the app that kept such a service (resolved once a process) gets the new process's.
+            var get = typeof(DependencyService).GetMethods().First(m => m.Name == nameof(DependencyService.Get) && m.GetParameters().Length == 1);
+            var fields = forgotten.Select(f => f.old.GetType().Assembly).Distinct().SelectMany(assembly => assembly.GetTypes())
+                .SelectMany(type => type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
+                .Where(field => !field.IsInitOnly && !field.IsLiteral && !field.DeclaringType.ContainsGenericParameters);
+            foreach (var field in fields.ToList())
+            {
+                var kept = field.GetValue(null);
+                foreach (var (old, service) in forgotten.Where(f => kept != null && ReferenceEquals(f.old, kept)).Take(1))
+                    field.SetValue(null, get.MakeGenericMethod(service).Invoke(null, new object[] { DependencyFetchTarget.GlobalInstance }));
             }
         }
 
@@ -66,7 +97,8 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (sender == App && args.PropertyName == nameof(Application.MainPage)) PostRefresh();
             };
-            application.ModalPushed += (sender, args) => { if (sender == App) PostRefresh(); };
+            // The platform hides the page under a modal at once, before the push's task completes.
+            application.ModalPushed += (sender, args) => { if (sender == App) { if (Phone.Main.IsMainThread) Refresh(); else PostRefresh(); } };
             application.ModalPopped += (sender, args) => { if (sender == App) PostRefresh(); };
             PostRefresh();
         }

@@ -175,6 +175,11 @@ namespace Xamarin.Forms.Platform.Android
                             Walk(viewCell.View, parts, tap);
                             break;
                     }
+                    // The row's context actions (a long press shows them): "[Edit]", tapped by their text.
+                    foreach (var action in cell.ContextActions)
+                    {
+                        parts.Add(new Line { Text = "[" + action.Text + "]", Element = action, Targets = { (action.Text, () => { ((IMenuItemController)action).Activate(); return true; }) } });
+                    }
                     var rowLine = new Line { Text = "- " + string.Join(" | ", parts.Select(p => p.Text)), Element = cell, Parts = parts };
                     foreach (var part in parts)
                     {

@@ -85,8 +85,13 @@ namespace MiviLio.Tests
         /// <summary>Opens a menu entry.</summary>
         public static string Open(string menuEntry)
         {
-            Assert.True(Screen.Menu());
-            Assert.True(Screen.Tap(menuEntry));
+            // Right after a sign-in the menu may still be rebuilding: try again until it holds the entry.
+            var end = DateTime.UtcNow.AddSeconds(20);
+            while (!(Screen.Menu() && Screen.Tap(menuEntry)))
+            {
+                Assert.True(DateTime.UtcNow < end, "no menu entry " + menuEntry);
+                Screen.Wait();
+            }
             return WaitFor(screen => screen.Contains("# " + menuEntry) || !screen.Contains("# Menu"));
         }
     }

@@ -158,8 +158,8 @@ namespace MiviLio.Services
             try
             {
                 var connection = GetConnection();
-                // Reads without creating the table; a missing table lands in the catch and gives
-                // an all-null list.
+                // Created first, as in GetListItems, so a fresh database reads an empty table.
+                connection.CreateTableAsync<ChangeTracking>().Wait();
                 var changeTrackingList = connection.Table<ChangeTracking>().ToListAsync().Result;
 
                 return ConsolidateChangeTrackings(changeTrackingList);

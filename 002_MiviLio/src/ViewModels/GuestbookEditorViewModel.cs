@@ -183,6 +183,7 @@ namespace MiviLio.ViewModels
 
         private async Task CloseWindow()
         {
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
             await DependencyService.Get<INavigationService>().ModalPop();
         }
     }

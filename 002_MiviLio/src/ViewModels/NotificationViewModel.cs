@@ -93,7 +93,7 @@ namespace MiviLio.ViewModels
                     {
                         Title = AppResources.Error,
                         Message = AppResources.ConnectionLost,
-                        AcceptText = AppResources.Okay
+                        CancelText = AppResources.Okay
                     },
                     nameof(PromptData));
             }

@@ -263,19 +263,16 @@ namespace Android.StandIn
                 if (_appTypes != null) return _appTypes;
                 var self = typeof(Phone).Assembly.GetName().Name;
                 var assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToList();
-                var types = TypesOf(assemblies, self);
-                if (!types.Any(IsMainLauncher))
+                // The package's assemblies all load at start (Xamarin.Android preloads them), also
+                // those no loaded one references, such as a renderer library: load what lies beside.
+                foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
                 {
-                    // The app is not loaded yet: load what lies beside it.
-                    foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-                    {
-                        var name = Path.GetFileNameWithoutExtension(file);
-                        if (assemblies.Any(a => a.GetName().Name == name)) continue;
-                        try { assemblies.Add(Assembly.LoadFrom(file)); }
-                        catch (Exception) { /* not an assembly of ours */ }
-                    }
-                    types = TypesOf(assemblies, self);
+                    var name = Path.GetFileNameWithoutExtension(file);
+                    if (assemblies.Any(a => a.GetName().Name == name)) continue;
+                    try { assemblies.Add(Assembly.LoadFrom(file)); }
+                    catch (Exception) { /* not an assembly of ours */ }
                 }
+                var types = TypesOf(assemblies, self);
                 if (types.Any(IsMainLauncher)) _appTypes = types;
                 return types;
             }

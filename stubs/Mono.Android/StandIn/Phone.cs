@@ -72,6 +72,8 @@ namespace Android.StandIn
                 Directory.CreateDirectory(appFolder);
                 AppFolder = Path.GetFullPath(appFolder);
                 Environment.SetEnvironmentVariable("HOME", AppFolder);
+                // .NET reads Environment Personal (MyDocuments) from XDG_DOCUMENTS_DIR on Linux.
+                Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", AppFolder);
                 Toasts.Clear();
                 OpenedUrls.Clear();
                 Crashes.Clear();
@@ -108,6 +110,10 @@ namespace Android.StandIn
         {
             lock (Crashes) Crashes.Add(exception);
             Console.Error.WriteLine("[crash] " + exception);
+            // As on the device, the runtime raises AppDomain.UnhandledException for it (.NET 10 API,
+            // reached by name from this netstandard build); the loop then goes on.
+            typeof(object).Assembly.GetType("System.Runtime.ExceptionServices.ExceptionHandling")
+                ?.GetMethod("RaiseAppDomainUnhandledExceptionEvent")?.Invoke(null, new object[] { exception });
         }
     }
 }
