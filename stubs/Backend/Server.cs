@@ -26,6 +26,9 @@ namespace MiviLio.Backend
             var store = Store.Load(seedPath ?? Path.Combine(Folder, "seed.json"));
             builder.Services.AddSingleton(store);
             var app = builder.Build();
+            // No kept-alive connections: an idle one that the client's pool closes later throws inside
+            // the app's process, and the app shows every first-chance exception as an alert.
+            app.Use((context, next) => { context.Response.Headers.Connection = "close"; return next(); });
             Endpoints.Map(app, store);
             return app;
         }

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading.Tasks;
 using Android.StandIn;
 using MiviLio.Services;
 using Xamarin.Forms;
@@ -57,7 +58,7 @@ namespace MiviLio.Tests
         }
 
         [Fact]
-        public void LogoutEndsTheSessionAndForgetsTheAccount()
+        public async Task LogoutEndsTheSessionAndForgetsTheAccount()
         {
             TestDevice.SignIn(TestDevice.Admin, TestDevice.AdminPassword);
             var token = DependencyService.Get<IAuthenticationService>().GetToken();
@@ -68,10 +69,11 @@ namespace MiviLio.Tests
             using (var client = new HttpClient())
             {
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                Assert.Equal(HttpStatusCode.Unauthorized, client.GetAsync(TestDevice.Site + "api/Endpoint/GetLanguages").Result.StatusCode);
+                Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync(TestDevice.Site + "api/Endpoint/GetLanguages")).StatusCode);
             }
-            Assert.Contains("# Menu\n- Sign in\n- About\n", Menu());
-            Assert.DoesNotContain("- Logout", Screen.Show());
+            var menu = Menu();
+            Assert.Contains("# Menu\n- Sign in\n- About\n", menu);
+            Assert.DoesNotContain("- Logout", menu);
 
             // No account is left to start signed in with.
             Assert.Contains("[Sign in with Google]", TestDevice.Launch("--data", Phone.AppFolder));
