@@ -72,7 +72,7 @@ namespace MiviLio.Tests
             TestDevice.WaitFor(s => s.Contains("Thumbnail/6"));
             Assert.Equal(new[] { true, true }, Tinted());
             Assert.True(Screen.Tap("Thumbnail/5"));
-            Assert.Contains("# First steps\n[VideoPlayer]", TestDevice.WaitFor(s => s.Contains("VideoPlayer")));
+            Assert.Contains("# First steps\n[VideoPlayer]", TestDevice.WaitFor(s => s.Contains("VideoPlayer") && !s.Contains("Loading")));
         }
 
         [Fact]
