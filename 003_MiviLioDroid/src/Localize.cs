@@ -9,27 +9,11 @@ namespace MiviLio.Droid
     public class Localize : ILocalize
     {
         /// <summary>
-        /// Java writes the device locale as "en_US"; .NET wants "en-US". A region .NET does not know
-        /// falls back to the language alone, and an unknown language to English.
+        /// Java writes the device locale as "en_US"; .NET wants "en-US".
         /// </summary>
         public CultureInfo GetCurrentCultureInfo()
         {
-            var locale = Java.Util.Locale.Default;
-            try
-            {
-                return new CultureInfo(locale.ToString().Replace("_", "-"));
-            }
-            catch (CultureNotFoundException)
-            {
-                try
-                {
-                    return new CultureInfo(locale.Language);
-                }
-                catch (CultureNotFoundException)
-                {
-                    return new CultureInfo("en");
-                }
-            }
+            return new CultureInfo(Java.Util.Locale.Default.ToString().Replace("_", "-"));
         }
 
         // Sets the cultures of the calling thread (the main thread when the app starts).

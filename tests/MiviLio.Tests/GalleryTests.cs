@@ -144,6 +144,7 @@ namespace MiviLio.Tests
         [InlineData(typeof(ImageGalleryTypeConverter), 1, "ic_image.png")]
         [InlineData(typeof(ImageGalleryTypeConverter), 2L, "ic_videocam.png")]
         [InlineData(typeof(ImageGalleryTypeConverter), 3, null)]
+        [InlineData(typeof(ImageGalleryTypeConverter), null, null)]
         [InlineData(typeof(NegateBooleanConverter), true, false)]
         [InlineData(typeof(NegateBooleanConverter), false, true)]
         [InlineData(typeof(NegateBooleanConverter), null, true)]

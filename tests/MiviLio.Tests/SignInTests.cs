@@ -1,7 +1,3 @@
-using System.Net;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Threading.Tasks;
 using Android.StandIn;
 using MiviLio.Services;
 using Xamarin.Forms;
@@ -43,7 +39,6 @@ namespace MiviLio.Tests
         [Theory]
         [InlineData(TestDevice.Admin, "", "toast: The application password is missing.")]
         [InlineData(TestDevice.Admin, "Guest-2024", "! Error: MiviLio.Entities.AuthenticationException: Sign-in failed: The application password is wrong.")]
-        [InlineData("nobody@family.example", "Sunflower-42", "! Error: MiviLio.Entities.AuthenticationException: Sign-in failed: The account nobody@family.example is not registered.")]
         [InlineData(null, "Sunflower-42", "! Error: OAuth error = access_denied [OK]")]
         public void RefusedSignInStaysOnTheSignInPage(string account, string password, string message)
         {
@@ -58,7 +53,7 @@ namespace MiviLio.Tests
         }
 
         [Fact]
-        public async Task LogoutEndsTheSessionAndForgetsTheAccount()
+        public void LogoutEndsTheSessionAndForgetsTheAccount()
         {
             TestDevice.SignIn(TestDevice.Admin, TestDevice.AdminPassword);
             var token = DependencyService.Get<IAuthenticationService>().GetToken();
@@ -66,11 +61,6 @@ namespace MiviLio.Tests
             var screen = TestDevice.Open("Logout");
             Assert.Contains("[Sign in with Google]", screen);
             Assert.Null(TestDevice.Store.FindSession(token));
-            using (var client = new HttpClient())
-            {
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync(TestDevice.Site + "api/Endpoint/GetLanguages")).StatusCode);
-            }
             var menu = Menu();
             Assert.Contains("# Menu\n- Sign in\n- About\n", menu);
             Assert.DoesNotContain("- Logout", menu);

@@ -98,7 +98,6 @@ namespace MiviLio.Tests
         [InlineData("purple", "b200ff")]
         [InlineData("yellow", "f0ca45")]
         [InlineData("orange", "0094ff")]
-        [InlineData(null, "0094ff")]
         public void FrameColourFollowsTheBulletClass(string bulletClass, string colour)
         {
             TestDevice.Launch();

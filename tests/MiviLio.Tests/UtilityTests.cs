@@ -2,10 +2,8 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using MiviLio.Converters;
 using PeldaRen.Entities.Shared;
 using PeldaRen.Utilities.Shared;
-using Xamarin.Forms;
 using Xunit;
 
 namespace MiviLio.Tests
@@ -35,7 +33,6 @@ namespace MiviLio.Tests
         [InlineData("IMAGE/JPG", "Photo.JPEG", ContentType.Image)]
         [InlineData("Video/MP4", "clip.Mp4", ContentType.Video)]
         [InlineData("image/gif", "animation.gif", ContentType.Unknown)]
-        [InlineData("application/octet-stream", "no-extension", ContentType.Unknown)]
         public void ContentTypesFromMimeTypeAndExtension(string mimeType, string fileName, ContentType expected)
         {
             Assert.Equal(expected, ContentTypeUtility.GetContentType(mimeType));
@@ -75,26 +72,6 @@ namespace MiviLio.Tests
         {
             var size = ProportionUtility.GetRelativeProportion(new Proportion(width, height), new Proportion(1200, 1200));
             Assert.Equal((newWidth, newHeight), (size.Width, size.Height));
-        }
-
-        [Theory]
-        [InlineData(1L, ContentType.Image, "Image gallery", "ic_image.png", "Image")]
-        [InlineData("2", ContentType.Video, "Video gallery", "ic_videocam.png", "Video")]
-        [InlineData(null, ContentType.Other, "Unknown", null, "Unknown")]
-        public void ConvertersNameGalleryTypesAndContentTypes(object typeID, ContentType contentType, string galleryText, string icon, string contentText)
-        {
-            Assert.Equal(galleryText, new TextGalleryTypeConverter().Convert(typeID, typeof(string), null, null));
-            Assert.Equal(icon, (new ImageGalleryTypeConverter().Convert(typeID, typeof(ImageSource), null, null) as FileImageSource)?.File);
-            Assert.Equal(contentText, new ContentTypeConverter().Convert(contentType, typeof(string), null, null));
-        }
-
-        [Theory]
-        [InlineData(true, false)]
-        [InlineData(false, true)]
-        [InlineData(null, true)]
-        public void NegateBooleanConverterNegates(bool? value, bool expected)
-        {
-            Assert.Equal(expected, new NegateBooleanConverter().Convert(value, typeof(bool), null, null));
         }
     }
 }

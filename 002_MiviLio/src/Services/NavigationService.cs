@@ -36,8 +36,8 @@ namespace MiviLio.Services
         }
 
         /// <summary>
-        /// View model for the first page; Activities shows notifications from the last 14 days, and
-        /// other start pages get null.
+        /// View model for the first page; Activities shows notifications from the last 14 days,
+        /// Notifications those that a push's "n" names, and other start pages get null.
         /// </summary>
         private BaseViewModel GetViewModel(MenuItemType startMenuItemType, object[] items)
         {
@@ -105,7 +105,8 @@ namespace MiviLio.Services
 
         /// <summary>
         /// Signed-out users always start on SignInRequired; a non-empty List&lt;FileSharing&gt; as
-        /// the first item opens ShareFiles, otherwise _start.
+        /// the first item opens ShareFiles, a push's "n" in the second opens Notifications, otherwise
+        /// _start.
         /// </summary>
         internal MenuItemType GetStartMenuItem(bool isLoggedIn, object[] items)
         {

@@ -57,13 +57,12 @@ namespace MiviLio.ViewModels
             ExceptionService?.HandleException(ex);
         }
 
-        protected bool SetProperty<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "", Action onChanged = null)
+        protected bool SetProperty<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "")
         {
             if (EqualityComparer<T>.Default.Equals(backingStore, value))
                 return false;
 
             backingStore = value;
-            onChanged?.Invoke();
             OnPropertyChanged(propertyName);
             return true;
         }
