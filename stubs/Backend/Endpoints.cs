@@ -184,7 +184,11 @@ namespace MiviLio.Backend
             }
 
             var file = store.AddFile(upload, type, mimeType.ToLowerInvariant(), bytes, poster, session);
-            return file == null ? NotUnique(upload) : Results.Text(file.ID.ToString(CultureInfo.InvariantCulture));
+            if (file == null)
+                return NotUnique(upload);
+            var galleries = file.Galleries.Select(g => Store.L(store.Galleries.First(x => x.ID == g.Gallery).Name, "en"));
+            Console.WriteLine($"stored file {file.ID}: {file.MimeType} {Media.Dimensions(bytes, type) ?? "?x?"}, {bytes.Length} bytes, galleries {string.Join(", ", galleries)}");
+            return Results.Text(file.ID.ToString(CultureInfo.InvariantCulture));
         }
 
         private static IResult NotUnique(Upload upload)

@@ -65,6 +65,8 @@ namespace MiviLio.Backend
         public int Width { get; set; }
         public int Height { get; set; }
         public string Color { get; set; }
+        /// <summary>A video's length.</summary>
+        public int Seconds { get; set; }
         public double Days { get; set; }
         public List<GalleryRef> Galleries { get; set; } = new List<GalleryRef>();
 

@@ -52,7 +52,7 @@ namespace MiviLio.Backend
                 var picture = Media.Picture(f.Width, f.Height, f.Color);
                 if (f.Type == ContentType.Video)
                 {
-                    f.Bytes = Media.Video(f.ID, f.Width, f.Height);
+                    f.Bytes = Media.Video(f.ID, f.Width, f.Height, f.Seconds);
                     f.Poster = picture;
                     f.MimeType = Constants.ContentTypes.Mp4;
                     f.FileName = $"video{f.ID}.mp4";

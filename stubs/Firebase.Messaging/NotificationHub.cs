@@ -1,5 +1,5 @@
 // Stand-in for WindowsAzure.Messaging.NotificationHub: the hub keeps the device's registration
-// (its token and tags) in a list tests read.
+// (its token and tags) in a list tests read, and the device's screen shows each one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +52,7 @@ namespace WindowsAzure.Messaging
                 RegistrationId = Current(pnsHandle)?.RegistrationId ?? Guid.NewGuid().ToString(),
             };
             lock (Registrations) Registrations.Add(registration);
+            Phone.Record("hub: registered " + pnsHandle + " with tags " + string.Join(", ", registration.Tags));
             return registration;
         }
 
@@ -60,6 +61,7 @@ namespace WindowsAzure.Messaging
         {
             var token = Phone.FirebaseToken;
             lock (Registrations) Registrations.RemoveAll(r => r.PnsHandle == token && r.HubName == _hubName);
+            Phone.Record("hub: unregistered " + token);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace MiviLio.Launcher
 {
     public static class Program
     {
-        private const string Usage = "usage: launcher [--data DIR] [--account EMAIL] [--locale xx-YY] [--share FILE...] [--extra KEY=VALUE]...";
+        private const string Usage = "usage: launcher [--data DIR] [--account EMAIL] [--locale xx-YY] [--share FILE...] [--extra KEY=VALUE]... [--deny PERMISSION]...";
 
         public static int Main(string[] args)
         {
@@ -46,6 +46,7 @@ namespace MiviLio.Launcher
             string locale = null;
             var shares = new List<string>();
             var extras = new List<string>();
+            var denied = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 bool hasValue = i + 1 < args.Length && !args[i + 1].StartsWith("--");
@@ -55,6 +56,7 @@ namespace MiviLio.Launcher
                     case "--account" when hasValue: account = args[++i]; break;
                     case "--locale" when hasValue: locale = args[++i]; break;
                     case "--extra" when hasValue: extras.Add(args[++i]); break;
+                    case "--deny" when hasValue: denied.Add(args[++i]); break;
                     case "--share" when hasValue:
                         while (i + 1 < args.Length && !args[i + 1].StartsWith("--")) shares.Add(Path.GetFullPath(args[++i]));
                         break;
@@ -67,6 +69,7 @@ namespace MiviLio.Launcher
             Phone.Boot(data);
             Phone.Account = account;
             Phone.Locale = locale ?? "en-US";
+            Phone.DeniedPermissions.UnionWith(denied);
 
             var intent = LaunchIntent(shares);
             foreach (var extra in extras)

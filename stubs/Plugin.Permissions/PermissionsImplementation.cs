@@ -1,5 +1,5 @@
-// Stand-in for Plugin.Permissions.PermissionsImplementation (Android): checks against the device's
-// denied permissions, requests through the current Activity.RequestPermissions and completes when
+// Stand-in for Plugin.Permissions.PermissionsImplementation (Android): checks the device's granted
+// permissions, requests through the current Activity.RequestPermissions and completes when
 // the activity forwards OnRequestPermissionsResult.
 using System.Collections.Generic;
 using System.Linq;
@@ -42,9 +42,10 @@ namespace Plugin.Permissions
 
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
         {
-            // The device's rule: denied when it holds the plugin's name or an Android name.
-            bool denied = Phone.Denies(permission.ToString()) || NamesOf(permission).Any(Phone.Denies);
-            return Task.FromResult(denied ? PermissionStatus.Denied : PermissionStatus.Granted);
+            // As on Android: granted when the device holds every Android permission behind it, so a
+            // permission the user has not been asked for yet reads as denied.
+            bool granted = NamesOf(permission).All(name => Phone.CheckPermission(name) == AndroidPermission.Granted);
+            return Task.FromResult(granted ? PermissionStatus.Granted : PermissionStatus.Denied);
         }
 
         public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission) => Task.FromResult(false);

@@ -9,5 +9,8 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>Touches the native view: the first view of its tree that takes a click.</summary>
         bool Click();
+
+        /// <summary>What the screen shows of the native view's state; null for nothing.</summary>
+        string State { get; }
     }
 }

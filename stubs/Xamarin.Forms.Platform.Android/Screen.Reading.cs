@@ -130,7 +130,7 @@ namespace Xamarin.Forms.Platform.Android
                 if (element is VisualElement visual && Presenter.RendererOf(visual) is IRenderer renderer)
                 {
                     var name = element.GetType().Name;
-                    line.Text = "[" + name + "]";
+                    line.Text = "[" + name + (renderer.State == null ? string.Empty : " " + renderer.State) + "]";
                     line.Targets.Add((name, () => renderer.Click() || (tap?.Invoke() ?? false)));
                     return line;
                 }

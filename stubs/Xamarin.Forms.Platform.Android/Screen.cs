@@ -21,18 +21,19 @@ namespace Xamarin.Forms.Platform.Android
 
         private static int _toastsShown;
         private static int _urlsShown;
+        private static int _eventsShown;
 
         static Screen()
         {
-            Phone.Booted += (sender, args) => _toastsShown = _urlsShown = 0;
+            Phone.Booted += (sender, args) => _toastsShown = _urlsShown = _eventsShown = 0;
         }
 
         /// <summary>
         /// The shown page as text: "# title", "[toolbar X]", labels, "[button]", "[entry name: text]",
         /// "[editor name: text]", "[switch name: on|off]", "[picker name: selected (options)]",
-        /// "[image source]", "[progress N%]", "[busy]", "- row | parts", "[RendererView]"; then
-        /// "! title: message [accept] [cancel]" for open alerts, and "toast: ..." and "url: ..." for
-        /// toasts shown and URLs opened since the last call.
+        /// "[image source]", "[progress N%]", "[busy]", "- row | parts", "[RendererView state]"; then
+        /// "! title: message [accept] [cancel]" for open alerts, and "toast: ...", "url: ..." and the
+        /// device's "intent: ...", "permission: ..." and "hub: ..." lines since the last call.
         /// </summary>
         public static string Show() => Phone.Main.Invoke(() =>
         {
@@ -59,6 +60,11 @@ namespace Xamarin.Forms.Platform.Android
             {
                 foreach (var url in Phone.OpenedUrls.Skip(_urlsShown)) text.AppendLine("url: " + url);
                 _urlsShown = Phone.OpenedUrls.Count;
+            }
+            lock (Phone.Events)
+            {
+                foreach (var line in Phone.Events.Skip(_eventsShown)) text.AppendLine(line);
+                _eventsShown = Phone.Events.Count;
             }
             return text.ToString();
         });

@@ -55,6 +55,8 @@ namespace Xamarin.Forms.Platform.Android
 
         bool IRenderer.Click() => Click(Control);
 
+        string IRenderer.State => Control?.ScreenState;
+
         private static bool Click(global::Android.Views.View view)
         {
             if (view == null || view.Visibility != ViewStates.Visible) return false;

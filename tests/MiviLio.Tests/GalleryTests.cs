@@ -72,7 +72,7 @@ namespace MiviLio.Tests
             TestDevice.WaitFor(s => s.Contains("Thumbnail/6"));
             Assert.Equal(new[] { true, true }, Tinted());
             Assert.True(Screen.Tap("Thumbnail/5"));
-            Assert.Contains("# First steps\n[VideoPlayer]", TestDevice.WaitFor(s => s.Contains("VideoPlayer") && !s.Contains("Loading")));
+            Assert.Contains("# First steps\n[VideoPlayer " + TestDevice.Site + "api/Endpoint/Video/5 ", TestDevice.WaitFor(s => s.Contains("VideoPlayer") && !s.Contains("Loading")));
         }
 
         [Fact]
@@ -131,7 +131,7 @@ namespace MiviLio.Tests
             Screen.Back();
             lock (TestDevice.Store) TestDevice.Store.Sessions.Clear();
             Assert.True(Screen.Tap("Thumbnail/6"));
-            Assert.Contains("Loading\n[VideoPlayer]", TestDevice.WaitFor(s => !s.Contains("Loading"), 3));
+            Assert.Contains("Loading\n[VideoPlayer " + TestDevice.Site + "api/Endpoint/Video/6 failed]", TestDevice.WaitFor(s => !s.Contains("Loading"), 3));
         }
 
         [Theory]

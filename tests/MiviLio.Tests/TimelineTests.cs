@@ -58,7 +58,7 @@ namespace MiviLio.Tests
             DismissSocketErrors();
             Screen.Back();
             Assert.True(Screen.Tap("Thumbnail/5"));
-            Assert.Contains("[VideoPlayer]", TestDevice.WaitFor(screen => screen.Contains("# First steps")));
+            Assert.Contains("[VideoPlayer " + TestDevice.Site + "api/Endpoint/Video/5 ", TestDevice.WaitFor(screen => screen.Contains("# First steps")));
         }
 
         [Fact]

@@ -86,6 +86,7 @@ namespace Android.StandIn
             }
             lock (StartedIntents) StartedIntents.Add(intent);
             var target = intent.Action == Intent.ActionChooser ? intent.GetParcelableExtra(Intent.ExtraIntent) as Intent : intent;
+            Record("intent: " + Describe(target));
             if (requestCode >= 0 && from is Activity activity
                 && (target?.Action == Intent.ActionPick || target?.Action == Intent.ActionGetContent))
             {
@@ -121,6 +122,19 @@ namespace Android.StandIn
                 }
                 pending.activity.PerformActivityResult(pending.requestCode, data == null ? Result.Canceled : Result.Ok, data);
             });
+        }
+
+        // "ACTION TYPE DATA", then EXTRA_STREAM's URI with its content's size as the content resolver reads it.
+        private static string Describe(Intent intent)
+        {
+            var parts = new List<string> { intent.Action, intent.Type, intent.Data?.ToString() };
+            if (intent.GetParcelableExtra(Intent.ExtraStream) is Android.Net.Uri stream)
+            {
+                long size;
+                using (var content = Application.Context.ContentResolver.OpenInputStream(stream)) size = content.Length;
+                parts.Add(stream + " (" + size + " bytes)");
+            }
+            return string.Join(" ", parts.Where(part => !string.IsNullOrEmpty(part)));
         }
 
         internal static void Finish(Activity activity)

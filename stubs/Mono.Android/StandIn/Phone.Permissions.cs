@@ -73,6 +73,7 @@ namespace Android.StandIn
                 {
                     var name = Prefix + ShortName(permissions[i]);
                     results[i] = Denies(permissions[i]) ? Permission.Denied : Permission.Granted;
+                    Record("permission: " + name + (results[i] == Permission.Granted ? " granted" : " denied"));
                     lock (GrantedPermissions)
                     {
                         if (results[i] == Permission.Granted) GrantedPermissions.Add(name);

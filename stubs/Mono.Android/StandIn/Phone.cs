@@ -36,6 +36,12 @@ namespace Android.StandIn
         public static List<string> OpenedUrls { get; } = new List<string>();
 
         /// <summary>
+        /// What the device shows of what the app handed outside itself, in order: started intents,
+        /// permission answers, notification hub registrations.
+        /// </summary>
+        public static List<string> Events { get; } = new List<string>();
+
+        /// <summary>
         /// Sites that answer in the browser (the sign-in page, for one): each gets every opened
         /// URL and says whether it took it.
         /// </summary>
@@ -76,6 +82,7 @@ namespace Android.StandIn
                 Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", AppFolder);
                 Toasts.Clear();
                 OpenedUrls.Clear();
+                Events.Clear();
                 Crashes.Clear();
                 DeniedPermissions.Clear();
                 _online = true;
@@ -104,6 +111,12 @@ namespace Android.StandIn
             {
                 if (site(url)) return;
             }
+        }
+
+        /// <summary>Adds a line to <see cref="Events"/>.</summary>
+        public static void Record(string line)
+        {
+            lock (Events) Events.Add(line);
         }
 
         public static void ReportCrash(Exception exception)

@@ -42,6 +42,9 @@ namespace Android.Views
             PaddingBottom = bottom;
         }
 
+        /// <summary>What the device's text screen shows of the view's state; null for nothing.</summary>
+        public virtual string ScreenState => null;
+
         /// <summary>Raises Click as a tap would; false when nobody listens or the view is disabled.</summary>
         public virtual bool PerformClick()
         {

@@ -1,6 +1,7 @@
 // Stand-in for Android.Widget.VideoView (and Android.Media.MediaPlayer's event args): it prepares
 // by requesting the video's URL with the given headers; the duration comes from the MP4/QuickTime
-// movie header (via MetadataExtractor), 0 when the content has none.
+// movie header (via MetadataExtractor), 0 when the content has none. The text screen shows its URI,
+// state and position.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +19,7 @@ namespace Android.Widget
     {
         private static readonly HttpClient Client = new HttpClient();
         private bool _prepared;
+        private bool _failed;
         private bool _startWhenPrepared;
         private DateTime _startedAt;
         private int _position;
@@ -63,10 +65,24 @@ namespace Android.Widget
                 }
                 else
                 {
+                    _failed = true;
                     var args = new MediaPlayer.ErrorEventArgs { What = MediaError.Unknown, Extra = task.Status == TaskStatus.RanToCompletion ? -task.Result : 0 };
                     Error?.Invoke(this, args);
                 }
             }));
+        }
+
+        /// <summary>"URI preparing|playing|paused|completed|failed m:ss/m:ss"; null before a URI is set.</summary>
+        public override string ScreenState
+        {
+            get
+            {
+                if (VideoUri == null) return null;
+                if (_failed || !_prepared) return VideoUri + (_failed ? " failed" : " preparing");
+                string Time(int ms) => TimeSpan.FromMilliseconds(Math.Max(0, ms)).ToString(@"m\:ss");
+                var state = IsPlaying ? "playing" : _position >= Duration ? "completed" : "paused";
+                return VideoUri + " " + state + " " + Time(CurrentPosition) + "/" + Time(Duration);
+            }
         }
 
         // The duration in ms when the content answers OK; minus the HTTP status otherwise.
@@ -137,6 +153,7 @@ namespace Android.Widget
             _request++;
             IsPlaying = false;
             _prepared = false;
+            _failed = false;
             _startWhenPrepared = false;
             _position = 0;
             Duration = -1;
