@@ -72,6 +72,7 @@ namespace MiviLio.Tests
         {
             OpenEditor();
             Assert.True(Screen.Tap("Cancel"));
+            TestDevice.WaitFor(s => !s.Contains(Editor));
             Assert.True(Screen.Tap("Add New"));
             TestDevice.WaitFor(s => s.Contains(Editor));
             Assert.True(Screen.Type("Message", "Something typed"));

@@ -99,13 +99,14 @@ namespace MiviLio.Tests
             try { throw new InvalidOperationException("caught on purpose"); } catch (InvalidOperationException) { }
             Assert.Contains("! Error: System.InvalidOperationException: caught on purpose", Screen.Show());
 
-            // Earlier runs' lost tasks are collected first: each rewrites the log.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            LoseFaultedTask();
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            Until(() => Logged(log, "TaskSchedulerOnUnobservedTaskException", "InvalidOperationException: lost in a task"));
+            // Earlier runs' lost tasks may be collected later and rewrite the log, so a task is lost until the log keeps it.
+            Until(() =>
+            {
+                LoseFaultedTask();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                return Logged(log, "TaskSchedulerOnUnobservedTaskException", "InvalidOperationException: lost in a task");
+            });
 
             Phone.Main.Post(() => throw new ApplicationException("escaped the main looper"));
             Until(() => Logged(log, "CurrentDomainOnUnhandledException", "ApplicationException: escaped the main looper"));

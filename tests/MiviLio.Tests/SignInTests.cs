@@ -10,18 +10,12 @@ namespace MiviLio.Tests
     {
         private const string FullMenu = "- Activities\n- Galleries\n- Timeline\n- Messages\n- Guestbook\n- Settings\n- About\n- Logout\n";
 
-        private static string Menu()
-        {
-            Assert.True(Screen.Menu());
-            return Screen.Show();
-        }
-
         [Fact]
         public void RightPasswordSignsInAndOpensActivitiesWithTheFullMenu()
         {
             var screen = TestDevice.SignIn(TestDevice.Admin, TestDevice.AdminPassword);
             Assert.Contains("# Activities", screen);
-            Assert.Contains(FullMenu, Menu());
+            Assert.Contains(FullMenu, TestDevice.Menu());
             var token = DependencyService.Get<IAuthenticationService>().GetToken();
             Assert.Equal(TestDevice.Admin, TestDevice.Store.FindSession(token).User.Email);
         }
@@ -33,7 +27,7 @@ namespace MiviLio.Tests
             var screen = TestDevice.Launch("--data", Phone.AppFolder);
             Assert.Contains("# Activities", screen);
             Assert.DoesNotContain("Sign in with Google", screen);
-            Assert.Contains(FullMenu, Menu());
+            Assert.Contains(FullMenu, TestDevice.Menu());
         }
 
         [Theory]
@@ -61,7 +55,7 @@ namespace MiviLio.Tests
             var screen = TestDevice.Open("Logout");
             Assert.Contains("[Sign in with Google]", screen);
             Assert.Null(TestDevice.Store.FindSession(token));
-            var menu = Menu();
+            var menu = TestDevice.Menu();
             Assert.Contains("# Menu\n- Sign in\n- About\n", menu);
             Assert.DoesNotContain("- Logout", menu);
 

@@ -14,8 +14,7 @@ namespace MiviLio.Tests
             Assert.Contains("[entry Application password: ]", screen);
             Assert.Contains("[Sign in with Google]", screen);
 
-            Assert.True(Screen.Menu());
-            var menu = Screen.Show();
+            var menu = TestDevice.Menu();
             Assert.Contains("- Sign in", menu);
             Assert.Contains("- About", menu);
             Assert.DoesNotContain("- Galleries", menu);

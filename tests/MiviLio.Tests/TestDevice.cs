@@ -82,6 +82,9 @@ namespace MiviLio.Tests
             return screen;
         }
 
+        /// <summary>Opens the menu; returns the screen. The menu closes 100 ms after a new detail page shows, so it is opened again until it stays.</summary>
+        public static string Menu() => WaitFor(screen => screen.Contains("# Menu") || !Screen.Menu());
+
         /// <summary>Opens a menu entry.</summary>
         public static string Open(string menuEntry)
         {
