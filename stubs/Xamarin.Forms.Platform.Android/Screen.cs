@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Android.StandIn;
 using Xamarin.Forms.Internals;
@@ -164,10 +165,20 @@ namespace Xamarin.Forms.Platform.Android
             return false;
         });
 
-        /// <summary>The back key.</summary>
+        /// <summary>
+        /// The back key; returns once what it closes, the alert on top or else the shown page, is no
+        /// longer shown. A page that handles the key itself may open an alert instead.
+        /// </summary>
         public static void Back()
         {
+            var (page, alerts) = Phone.Main.Invoke(() => (Phone.CurrentActivity == Presenter.Activity ? Shown() : null, Alerts()));
+            object closing = page == null ? null : alerts.LastOrDefault() ?? page;
+            bool ownKey = page?.GetType().GetMethod("OnBackButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance).DeclaringType != typeof(Page);
             Phone.Back();
+            if (closing != null)
+            {
+                Phone.Main.WaitFor(() => Shown() != closing && !Alerts().Contains(closing) || ownKey && Alerts().Except(alerts).Any(), Timeout);
+            }
             Wait();
         }
 
@@ -263,6 +274,8 @@ namespace Xamarin.Forms.Platform.Android
             reader.Page(Presenter.Displayed());
             return reader.Lines;
         }
+
+        private static Page Shown() => Presenter.Activity == null || Presenter.Activity.IsFinishing ? null : Presenter.Displayed();
 
         private static List<object> Alerts()
         {
