@@ -108,11 +108,12 @@ namespace MiviLio
 
         /// <summary>
         /// First-chance events fire when an exception is thrown, before any catch runs, so
-        /// exceptions that are handled also reach this alert.
+        /// exceptions that are handled also reach this alert. They fire on the throwing thread, so
+        /// the alert is shown from the main thread, where a UI call does not throw again.
         /// </summary>
         private void CurrentDomain_FirstChanceException(object sender, System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs e)
         {
-            MainPage.DisplayAlert(Resx.AppResources.Error, e.Exception.ToString(), Resx.AppResources.Okay);
+            Device.BeginInvokeOnMainThread(() => MainPage.DisplayAlert(Resx.AppResources.Error, e.Exception.ToString(), Resx.AppResources.Okay));
         }
 
         private static void ApplyImageRequestHeaders()

@@ -65,8 +65,10 @@ namespace MiviLio.Droid
             try
             {
                 // EXIF stores camera-local time with no zone, so the parsed value has
-                // DateTimeKind.Unspecified.
-                var dateTimeString = exifInterface.GetAttribute(ExifInterface.TagDatetime);
+                // DateTimeKind.Unspecified. The capture date comes first; the modification date
+                // stands in only where a photo has none.
+                var dateTimeString = exifInterface.GetAttribute(ExifInterface.TagDatetimeOriginal)
+                    ?? exifInterface.GetAttribute(ExifInterface.TagDatetime);
                 if (!string.IsNullOrWhiteSpace(dateTimeString) && DateTime.TryParseExact(
                         dateTimeString,
                         @"yyyy:MM:dd HH:mm:ss",
@@ -186,11 +188,17 @@ namespace MiviLio.Droid
             var result = ResizeImage(bitmap, resultProportion);
             bitmap.Recycle();
 
+            var scaled = result;
             result = RotateImage(result, resultProportion, rotation);
+            if (result != scaled)
+            {
+                scaled.Recycle();
+            }
 
             using (var resultImage = new MemoryStream())
             {
-                result.Compress(Bitmap.CompressFormat.Jpeg, 90, resultImage);
+                result.Compress(Bitmap.CompressFormat.Jpeg, imageQuality, resultImage);
+                result.Recycle();
                 return resultImage.ToArray();
             }
         }

@@ -110,7 +110,10 @@ namespace MiviLio.Droid
             AppCenter.Start("YOUR_APPCENTER_SECRET",
                 typeof(Analytics), typeof(Crashes));
 
+            // Removed first, so an activity created again in the same process adds them only once.
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
+            TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
             TaskScheduler.UnobservedTaskException += TaskSchedulerOnUnobservedTaskException;
 
             // Must be set before base.OnCreate, which inflates these layouts.
@@ -227,26 +230,26 @@ namespace MiviLio.Droid
 
         // First asks the provider for the data column. If that is empty, the URI path is read as
         // "type:id" and the id is looked up in the MediaStore table. For example,
-        // "/document/image:42" gives id "42".
+        // "/document/image:42" gives id "42". A provider without the column or a row, and a path
+        // without an id, give no path.
         private string GetGenericPathByUri(Android.Net.Uri uri, string columnData, string columnID, Android.Net.Uri externalContentUri)
         {
             var projection = new[] { columnData };
             var cursor = ContentResolver.Query(uri, projection, null, null, null);
             var columnIndex = cursor.GetColumnIndex(columnData);
 
-            cursor.MoveToFirst();
-            var result = cursor.GetString(columnIndex);
-            if (string.IsNullOrWhiteSpace(result))
+            var result = columnIndex >= 0 && cursor.MoveToFirst() ? cursor.GetString(columnIndex) : null;
+            cursor.Close();
+            if (string.IsNullOrWhiteSpace(result) && uri.Path.Contains(":"))
             {
                 var selection = columnID + @"=?";
                 var uriPath = uri.Path.Split(':');
-                // The column index from the first cursor is reused here. Both queries share the
-                // same one-column projection, so the index is 0 in both.
                 cursor = ContentResolver.Query(externalContentUri, projection, selection, new[] { uriPath[1] }, null);
                 if (cursor.MoveToFirst())
                 {
-                    result = cursor.GetString(columnIndex);
+                    result = cursor.GetString(cursor.GetColumnIndex(columnData));
                 }
+                cursor.Close();
             }
 
             return result;
@@ -336,10 +339,12 @@ namespace MiviLio.Droid
         }
 
         // A multiple selection arrives in ClipData, while a single pick arrives only in Data.
+        // Cancellation or a missing intent completes with null, as in HandleImageSelection.
         private void HandleOpenGallery(Result resultCode, Intent data)
         {
-            if (data == null)
+            if (resultCode != Result.Ok || data == null)
             {
+                PickFileTaskCompletionSource.SetResult(null);
                 return;
             }
 

@@ -81,7 +81,7 @@ namespace MiviLio.Droid
                     (MainActivity.Instance as Activity).StartActivityForResult(
                         Intent.CreateChooser(intent, displayText), MainActivity.OpenGalleryID);
                 }
-                else if (status != PermissionStatus.Unknown)
+                else
                 {
                     MainActivity.Instance.PickFileTaskCompletionSource.SetResult(null);
                 }
@@ -91,8 +91,7 @@ namespace MiviLio.Droid
                 // Any permission or launch failure yields a null list rather than an exception.
                 MainActivity.Instance.PickFileTaskCompletionSource.SetResult(null);
             }
-            // Completes when the activity result handler or a permission branch sets the result;
-            // if the status stays Unknown, nothing here completes it.
+            // Completes when the activity result handler or a permission branch sets the result.
             var fileResult = await MainActivity.Instance.PickFileTaskCompletionSource.Task;
             return fileResult;
         }

@@ -59,7 +59,7 @@ namespace MiviLio.Elements.Android
             base.OnElementPropertyChanged(sender, e);
 
             if (e.PropertyName == FloatingActionButton.ColorProperty.PropertyName)
-                Control.BackgroundTintList = ColorStateList.ValueOf(Element.Color.ToAndroid());
+                Control.GetChildAt(0).BackgroundTintList = ColorStateList.ValueOf(Element.Color.ToAndroid());
         }
     }
 }

@@ -42,8 +42,9 @@ namespace PeldaRen.Utilities.Shared
 
         public static string GenerateHash(string path)
         {
-            // FileMode.Open throws if the file is absent; the stream is disposed after hashing.
-            using (FileStream stream = File.Open(path, FileMode.Open))
+            // FileMode.Open throws if the file is absent; the stream is disposed after hashing. It is
+            // opened for reading only, shared with other readers.
+            using (FileStream stream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 return GenerateHash(stream);
             }

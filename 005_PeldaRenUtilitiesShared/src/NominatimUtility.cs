@@ -25,8 +25,8 @@ namespace PeldaRen.Utilities.Shared
 
 		public static async Task<string> GetDetails(double latitude, double longitude, string languageCode)
 		{
-			// A new client is made per call and never disposed.
-			HttpClient client = new HttpClient();
+			// A new client is made per call and disposed after it.
+			using HttpClient client = new HttpClient();
 
 			// The request carries the app's own User-Agent header.
 			client.DefaultRequestHeaders.UserAgent.ParseAdd($"{Constants.Nominatim.UserAgent}");

@@ -80,6 +80,11 @@ namespace MiviLio.Tests
             var screen = TestDevice.Launch("--data", folder, "--extra", "n=" + ids.Replace("{gone}", gone.ToString()));
             Assert.Contains("# Notifications\n[toolbar Refresh]\n" + shown, screen);
             Assert.Equal(shown.Count(c => c == '\n'), screen.Split('\n').Count(line => line.StartsWith("- ")));
+
+            // An empty list tells when the connection is lost; the connectivity event keeps no view.
+            Screen.Offline();
+            Assert.Contains(shown.Replace("Nothing to show.", "Nothing to show while offline."), TestDevice.WaitFor(s => !s.Contains("Nothing to show.")));
+            Assert.DoesNotContain(TestDevice.ConnectivityListeners(), listener => listener is MiviLio.Views.EmptyView);
         }
 
         [Fact]

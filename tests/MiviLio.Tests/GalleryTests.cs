@@ -3,10 +3,12 @@ using System.Globalization;
 using System.Linq;
 using Android.Content;
 using Android.StandIn;
+using Android.Widget;
 using MiviLio.Converters;
 using MiviLio.Resx;
 using PeldaRen.Entities.Shared;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -107,6 +109,26 @@ namespace MiviLio.Tests
             {
                 Assert.Equal(new[] { 0xFF, 0xD8 }, new[] { file.ReadByte(), file.ReadByte() });
             }
+
+            // Shared on to MiviLio itself: the file provider names no path, and the share page takes the image.
+            Phone.Launch(send);
+            Assert.Contains("One image.", TestDevice.WaitFor(s => s.Contains("selected]")));
+        }
+
+        [Fact]
+        public void ActionButtonTakesANewColour()
+        {
+            TestDevice.Launch();
+            var tint = Phone.Main.Invoke(() =>
+            {
+                var button = new MiviLio.Views.FloatingActionButton { Color = Color.Red };
+                var renderer = (ViewRenderer<MiviLio.Views.FloatingActionButton, FrameLayout>)Activator.CreateInstance(
+                    Registrar.Registered.GetHandlerType(typeof(MiviLio.Views.FloatingActionButton)), Phone.CurrentActivity);
+                renderer.SetElement(button);
+                button.Color = Color.Blue;
+                return renderer.Control.GetChildAt(0).BackgroundTintList.DefaultColor;
+            });
+            Assert.Equal(Color.Blue.ToAndroid().ToArgb(), tint);
         }
 
         [Fact]

@@ -112,7 +112,7 @@ namespace MiviLio.Tests
             Until(() => Logged(log, "CurrentDomainOnUnhandledException", "ApplicationException: escaped the main looper"));
         }
 
-        // Each launch adds MainActivity's handlers again, so the log may be rewritten while read.
+        // Lost tasks of earlier launches may rewrite the log while it is read.
         private static bool Logged(string path, params string[] texts)
         {
             var text = File.Exists(path) ? File.ReadAllText(path) : string.Empty;

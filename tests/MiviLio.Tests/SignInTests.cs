@@ -1,3 +1,4 @@
+using System;
 using Android.StandIn;
 using MiviLio.Services;
 using Xamarin.Forms;
@@ -41,7 +42,8 @@ namespace MiviLio.Tests
             Assert.True(Screen.Tap("Sign in with Google"));
             var screen = TestDevice.WaitFor(s => s.Contains(message));
             Assert.Contains(message, screen);
-            Assert.Contains("[Sign in with Google]", screen);
+            // Sign-in may be tried again at once.
+            Assert.Contains("[Sign in with Google]" + Environment.NewLine, screen);
             Assert.Equal(password != "", Phone.Toasts.Contains("You are not signed in."));
             Assert.False(DependencyService.Get<IAuthenticationService>().IsAuthenticated);
         }

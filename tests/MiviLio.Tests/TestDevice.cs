@@ -3,10 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Android.StandIn;
 using Microsoft.AspNetCore.Builder;
 using MiviLio.Backend;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -84,6 +86,14 @@ namespace MiviLio.Tests
 
         /// <summary>Opens the menu; returns the screen. The menu closes 100 ms after a new detail page shows, so it is opened again until it stays.</summary>
         public static string Menu() => WaitFor(screen => screen.Contains("# Menu") || !Screen.Menu());
+
+        /// <summary>What the device's static connectivity event holds: the targets of its handlers.</summary>
+        public static object[] ConnectivityListeners() =>
+            ((Delegate)typeof(Xamarin.Essentials.Connectivity).GetField(nameof(Xamarin.Essentials.Connectivity.ConnectivityChanged), BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                ?.GetInvocationList().Select(handler => handler.Target).ToArray() ?? new object[0];
+
+        /// <summary>The page shown in the detail of the app's main page.</summary>
+        public static Page Shown() => Phone.Main.Invoke(() => ((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage);
 
         /// <summary>Opens a menu entry.</summary>
         public static string Open(string menuEntry)

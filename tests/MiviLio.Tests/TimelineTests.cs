@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Android.StandIn;
+using MiviLio.Backend;
 using MiviLio.ViewCells;
 using PeldaRen.Entities.Shared.Endpoint;
 using PeldaRen.Utilities.Shared;
@@ -64,6 +65,14 @@ namespace MiviLio.Tests
         [Fact]
         public void MessagesListNewestFirstAndOpenTheirLinkAndTheWebsite()
         {
+            var relative = new TextData { ID = 3, Days = -30, Title = new() { ["en"] = "Old album" }, Body = new() { ["en"] = "Ask for the address." }, Url = "albums/old" };
+            lock (TestDevice.Store) TestDevice.Store.TextNotifications.Add(relative);
+            try { MessagesListNewestFirstAndOpenTheirLink(); }
+            finally { lock (TestDevice.Store) TestDevice.Store.TextNotifications.Remove(relative); }
+        }
+
+        private static void MessagesListNewestFirstAndOpenTheirLink()
+        {
             TestDevice.SignIn(TestDevice.Admin, TestDevice.AdminPassword);
             TestDevice.Open("Messages");
             var rows = Rows(TestDevice.WaitFor(screen => Rows(screen).Length == TestDevice.Store.TextNotifications.Count));
@@ -76,6 +85,12 @@ namespace MiviLio.Tests
             Assert.Contains("url: " + TestDevice.Site + "Gallery/2", TestDevice.WaitFor(screen => screen.Contains("url: ")));
             TapOpensLoginByTicket("Add New", "%2fTextMessage%2fDetails%2f0");
             TapOpensLoginByTicket("Edit", "%2fTextMessage%2fDetails%2f1");
+
+            // A link that is no absolute address opens nothing, and the app goes on.
+            var opened = Phone.OpenedUrls.Count;
+            Assert.True(Screen.Tap("albums/old"));
+            Assert.Empty(Phone.Crashes);
+            Assert.Equal(opened, Phone.OpenedUrls.Count);
         }
 
         [Fact]

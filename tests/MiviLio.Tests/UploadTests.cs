@@ -6,12 +6,14 @@ using System.Text;
 using Android.Content;
 using Android.StandIn;
 using MiviLio.Backend;
+using MiviLio.Services;
 using MiviLio.Utilities;
 using MiviLio.ViewModels;
 using PeldaRen.Entities.Shared;
 using PeldaRen.Entities.Shared.Endpoint;
 using PeldaRen.Utilities.Shared;
 using SkiaSharp;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -105,6 +107,7 @@ namespace MiviLio.Tests
 
             var screen = Share(folder, TestDevice.Admin, photo, plain, video);
             Assert.Contains("2 images and one video.", screen);
+            Assert.False(TestDevice.Shown().IsBusy);
             Assert.Contains("Image\n", screen);
             Assert.Contains("Video\n", screen);
             Assert.Equal(3, new[] { photo, plain, video }.Sum(Copies));
@@ -139,6 +142,7 @@ namespace MiviLio.Tests
             if (TestDevice.WaitFor(s => !s.Contains("# Menu"), 2).Contains("# Menu")) Assert.True(Screen.Tap("Activities"));
             TestDevice.WaitFor(s => !s.Contains("# Upload files"));
             Assert.Equal(0, new[] { photo, plain, video }.Sum(Copies));
+            Assert.DoesNotContain(TestDevice.ConnectivityListeners(), listener => listener is FileSharingViewModel);
 
             var count = TestDevice.Store.Files.Count;
             Assert.Contains("One image.", Share(folder, TestDevice.Admin, plain));
@@ -167,9 +171,18 @@ namespace MiviLio.Tests
 
             Phone.DeniedPermissions.Add("Storage");
             Assert.True(Screen.Tap("FloatingActionButton"));
-            Assert.Contains("# Holidays", TestDevice.WaitFor(s => false, 2));
+            var denied = TestDevice.WaitFor(s => false, 2);
+            Assert.Contains("# Holidays", denied);
+            Assert.DoesNotContain("ArgumentNullException", denied);
             Assert.False(Phone.PickerPending);
             Phone.DeniedPermissions.Clear();
+
+            // A cancelled picker answers with nothing.
+            var cancelled = Phone.Main.Invoke(() => DependencyService.Get<IPicturePicker>().OpenGallery("Select an image", ContentType.Image));
+            TestDevice.WaitFor(s => Phone.PickerPending);
+            Assert.True(Screen.Files());
+            Assert.True(cancelled.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Null(cancelled.Result);
 
             Assert.True(Screen.Tap("FloatingActionButton"));
             TestDevice.WaitFor(s => Phone.PickerPending);
@@ -205,6 +218,7 @@ namespace MiviLio.Tests
                 Assert.True(result.GetPixel(redX, redY).Red > 200);
                 Assert.True(result.GetPixel(width - redX, height - redY).Red < 50);
             }
+            Assert.True(service.ResizeImage(image, 1200, 1200, 20).Length < service.ResizeImage(image, 1200, 1200, 90).Length);
         }
 
         [Theory]

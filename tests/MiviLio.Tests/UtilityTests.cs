@@ -52,6 +52,8 @@ namespace MiviLio.Tests
             var file = Path.GetTempFileName();
             File.WriteAllText(file, "abc");
             Assert.Equal(abc, HashUtility.GenerateHash(file));
+            // A file another reader holds open is hashed as well.
+            using (File.OpenRead(file)) Assert.Equal(abc, HashUtility.GenerateHash(file));
             File.Delete(file);
         }
 

@@ -111,12 +111,10 @@ namespace MiviLio.Services
                     {
                         throw new AuthenticationException(AppResources.AuthenticationException, exception);
                     }
-                    // A failed status with a body that parses to null also ends up here, where
-                    // reading result.Exception throws a NullReferenceException instead of an
-                    // AuthenticationException.
-                    if (!response.IsSuccessStatusCode || !result.Success)
+                    // A body that parses to null, such as an empty one, fails here as well.
+                    if (!response.IsSuccessStatusCode || result?.Success != true)
                     {
-                        throw new AuthenticationException(AppResources.AuthenticationException + ": " + result.Exception);
+                        throw new AuthenticationException(AppResources.AuthenticationException + ": " + result?.Exception);
                     }
                     return result;
                 }
@@ -249,6 +247,13 @@ namespace MiviLio.Services
 
         private void Authenticator_Completed(object sender, AuthenticatorCompletedEventArgs e)
         {
+            // A cancelled sign-in completes without an account.
+            if (!e.IsAuthenticated)
+            {
+                SignInFailure?.Invoke(AppResources.AuthenticationException, null);
+                return;
+            }
+
             try
             {
                 // Blocks this event handler until the backend exchange finishes. Task.Run keeps

@@ -96,8 +96,8 @@ namespace MiviLio.Services
         }
 
         /// <summary>
-        /// Replaces the whole table with the given list; delete and insert run as separate calls,
-        /// so a failed insert leaves the table empty.
+        /// Replaces the whole table with the given list; delete and insert run in one transaction,
+        /// so a failed insert leaves the table as it was.
         /// </summary>
         public async Task MergeItems<T>(List<T> mergeEntites) where T : new()
         {
@@ -110,8 +110,11 @@ namespace MiviLio.Services
 
                 await sqlConnection.CreateTableAsync<T>();
 
-                await sqlConnection.DeleteAllAsync<T>();
-                await sqlConnection.InsertAllAsync(mergeEntites, true);
+                await sqlConnection.RunInTransactionAsync(connection =>
+                {
+                    connection.DeleteAll<T>();
+                    connection.InsertAll(mergeEntites, false);
+                });
             }
             catch (SQLiteException x) when (x.Message.Equals("Constraint"))
             {

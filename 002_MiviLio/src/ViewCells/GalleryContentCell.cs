@@ -13,7 +13,7 @@ namespace MiviLio.ViewCells
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GalleryContentCell : ViewCell
     {
-        public static readonly BindableProperty ItemTypeProperty = BindableProperty.Create(nameof(ItemType), typeof(int), typeof(int), (int?)null);
+        public static readonly BindableProperty ItemTypeProperty = BindableProperty.Create(nameof(ItemType), typeof(int), typeof(GalleryContentCell), 0);
 
         public int ItemType
         {

@@ -267,10 +267,14 @@ namespace MiviLio.ViewModels
 
         /// <summary>
         /// The first failed delete ends the loop through the swallowed exception, so the files
-        /// after it are not deleted.
+        /// after it are not deleted. The page is left for good, so the static subscriptions of
+        /// this view model and its choosers end here.
         /// </summary>
         private void ExecuteClearFileSharings()
         {
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
+            MessagingCenter.Unsubscribe<GallerySelectionPage>(ImageGalleries, GallerySelectionPage.SelectionFinishedMessage);
+            MessagingCenter.Unsubscribe<GallerySelectionPage>(VideoGalleries, GallerySelectionPage.SelectionFinishedMessage);
             try
             {
                 foreach (var item in FileSharingItems)
@@ -502,10 +506,10 @@ namespace MiviLio.ViewModels
         {
             try
             {
-                // Loads galleries only once; a repeat call returns early when both choosers
-                // already hold entries.
+                // Loads galleries only once; a repeat call returns early when either chooser
+                // already holds entries, since a load fills both.
                 if (ImageGalleries?.Galleries != null && ImageGalleries.Galleries.Count != 0
-                    && VideoGalleries?.Galleries != null && VideoGalleries.Galleries.Count != 0)
+                    || VideoGalleries?.Galleries != null && VideoGalleries.Galleries.Count != 0)
                 {
                     return;
                 }

@@ -18,7 +18,7 @@ namespace MiviLio.ViewModels
             set { SetProperty(ref _item, value); }
         }
 
-        public ICommand SelectImageCommand;
+        public ICommand SelectImageCommand { get; set; }
         public GalleryContentModel(Gallery gallery) : base(null)
         {
             Item = gallery;
@@ -59,6 +59,11 @@ namespace MiviLio.ViewModels
                 var file = await DependencyService.Get<IPicturePicker>().OpenGallery(
                     Resx.AppResources.SelectImage, (PeldaRen.Entities.Shared.ContentType)Item.GalleryType
                 );
+                // The picker answers null when nothing was picked (denied or cancelled).
+                if (file == null)
+                {
+                    return;
+                }
                 // The current gallery is passed in as pre-selected, so the upload page starts with
                 // it chosen.
                 var viewModel = new FileSharingViewModel(file, new System.Collections.Generic.List<Gallery>{Item});

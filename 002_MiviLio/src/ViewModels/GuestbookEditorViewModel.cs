@@ -143,8 +143,8 @@ namespace MiviLio.ViewModels
             finally
             {
                 // Re-enabled on every exit, including the validation returns, so the user can
-                // retry.
-                SaveEnabled = true;
+                // retry, unless the connection is lost.
+                SaveEnabled = WebServiceBase.IsConnected;
                 IsBusy = false;
             }
         }

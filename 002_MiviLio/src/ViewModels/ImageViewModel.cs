@@ -41,7 +41,7 @@ namespace MiviLio.ViewModels
                         var url = Url;
                         // The image is re-encoded as JPEG so it matches the "image/jpeg" type and
                         // ".jpg" name passed below.
-                        var stream = await ImageService.Instance.LoadUrl(url).AsJPGStreamAsync();
+                        using var stream = await ImageService.Instance.LoadUrl(url).AsJPGStreamAsync();
                         // The factory returns the same stream each time, so it can be read only
                         // once.
                         var imageSource = ImageSource.FromStream(() => stream);

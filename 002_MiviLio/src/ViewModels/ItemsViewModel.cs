@@ -46,8 +46,9 @@ namespace MiviLio.ViewModels
                     Items.Add(item);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                HandleException(ex);
             }
             finally
             {

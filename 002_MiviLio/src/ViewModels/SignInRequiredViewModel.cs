@@ -51,12 +51,13 @@ namespace MiviLio.ViewModels
             SignInRequiredDescription = AppResources.SignInRequiredDescription;
             ApplicationName = AppResources.ApplicationName;
             ApplicationVersion = _appVersion.GetVersion();
-            // Sign-in is only possible online; the connectivity handler updates this.
+            // Sign-in is only possible online; the connectivity handler updates this until a
+            // sign-in succeeds, and again from the next load of the page.
             SignInEnabled = WebServiceBase.IsConnected;
             Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
             SignedInHandler = signedInHandler;
             LoginCommand = new Command(ExecuteLoginCommand);
-            LoadCommand = new Command(ConnectionMessage);
+            LoadCommand = new Command(ExecuteLoadCommand);
         }
 
         private void ExecuteLoginCommand()
@@ -84,6 +85,9 @@ namespace MiviLio.ViewModels
 
         private void ExecuteLoadCommand()
         {
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
+            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+            SignInEnabled = WebServiceBase.IsConnected && !IsBusy;
             ConnectionMessage();
         }
 
@@ -104,6 +108,9 @@ namespace MiviLio.ViewModels
 
         private void SuccessLogin(User user)
         {
+            // The page is left, so the static event no longer keeps this view model.
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
+
             // Ties analytics to the user's email so later events are attributed to them.
             Microsoft.AppCenter.AppCenter.SetUserId(user.Email);
             AnalyticsCommon.TrackEvent("Login Success",
@@ -132,8 +139,7 @@ namespace MiviLio.ViewModels
                 nameof(PromptData));
 
             IsBusy = false;
-            // Stays disabled after a failure until connectivity changes again.
-            SignInEnabled = false;
+            SignInEnabled = WebServiceBase.IsConnected;
 
             DependencyService.Get<IMessageService>().ShortAlert(AppResources.SignInNotSignedIn);
             AnalyticsCommon.TrackEvent("Login Failure",

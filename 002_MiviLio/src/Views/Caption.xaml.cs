@@ -15,7 +15,7 @@ namespace MiviLio.Views
             BindableProperty.Create(
                 "Text",
                 typeof(string),
-                typeof(string),
+                typeof(Caption),
                 "",
                 BindingMode.TwoWay,
                 null,

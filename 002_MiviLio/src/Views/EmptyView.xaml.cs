@@ -1,3 +1,4 @@
+using System;
 using MiviLio.Resx;
 using MiviLio.Services;
 
@@ -16,7 +17,16 @@ namespace MiviLio.Views
             // Runs first so Message exists before its text is set.
             InitializeComponent();
 
-            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+            // The static event holds this view only weakly, so a discarded view can go; its
+            // handler leaves the event at the first change after that.
+            var view = new WeakReference<EmptyView>(this);
+            EventHandler<ConnectivityChangedEventArgs> handler = null;
+            handler = (sender, e) =>
+            {
+                if (view.TryGetTarget(out var target)) target.Connectivity_ConnectivityChanged(sender, e);
+                else Connectivity.ConnectivityChanged -= handler;
+            };
+            Connectivity.ConnectivityChanged += handler;
 
             Message.Text = WebServiceBase.IsConnected ? AppResources.EmptyList : AppResources.EmptyListOffline;
         }

@@ -23,9 +23,9 @@ namespace MiviLio.Views
         {
             base.OnAppearing();
 
-            // Marks the page busy before the load command runs; the XAML binds the progress frame
-            // and bars to IsBusy, so they show during the initial fetch.
-            IsBusy = true;
+            // Marks the view model busy before the load command runs; the XAML binds the progress
+            // frame and bars to its IsBusy, so they show during the fetch, which clears it.
+            ViewModel.IsBusy = true;
             ViewModel.LoadItemsCommand.Execute(null);
         }
 

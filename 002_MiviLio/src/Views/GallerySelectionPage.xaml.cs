@@ -39,14 +39,14 @@ namespace MiviLio.Views
             MessagingCenter.Send(this, SelectionFinishedMessage);
         }
 
-        private void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        private async void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             if (e.Item == null)
             {
                 return;
             }
 
-            Task.Delay(500);
+            await Task.Delay(500);
             if (sender is ListView lv)
             {
                 // Clearing selection stops the tapped row staying highlighted.

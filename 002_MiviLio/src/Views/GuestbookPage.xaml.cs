@@ -31,6 +31,9 @@ namespace MiviLio.Views
             {
                 viewModel.LoadItemsCommand.Execute(null);
             }
+
+            // The list's own refresh indicator shows the load from here.
+            IsBusy = false;
         }
 
         void OnRefresh(object sender, EventArgs e)

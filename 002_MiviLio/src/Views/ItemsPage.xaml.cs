@@ -1,4 +1,5 @@
 using System;
+using MiviLio.Utilities;
 using MiviLio.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -15,6 +16,7 @@ namespace MiviLio.Views
             InitializeComponent();
 
             BindingContext = ViewModel = new ItemsViewModel();
+            ViewModel.ExceptionService = this.GetUiExceptionService();
         }
 
         protected override void OnAppearing()

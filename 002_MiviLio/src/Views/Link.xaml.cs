@@ -10,7 +10,7 @@ namespace MiviLio.Views
         public static readonly BindableProperty UrlProperty = BindableProperty.Create(
             "Url",
             typeof(string),
-            typeof(string),       
+            typeof(Link),
             "",
             BindingMode.TwoWay,
             propertyChanged:TextPropertyChanged);
@@ -46,11 +46,11 @@ namespace MiviLio.Views
         private void UrlClick()
         {
             // The tap handler is attached to the frame, which shows only when Url has text, but
-            // Url is checked again before it is opened.
-            if (string.IsNullOrWhiteSpace(Url))
+            // Url is checked again before it is opened; only an absolute address is opened.
+            if (string.IsNullOrWhiteSpace(Url) || !Uri.TryCreate(Url, UriKind.Absolute, out var uri))
                 return;
 
-            Device.OpenUri(new Uri(Url));
+            Device.OpenUri(uri);
         }
     }
 }

@@ -11,6 +11,7 @@ namespace Android.Media
     public class ExifInterface : Java.Lang.Object
     {
         public const string TagDatetime = "DateTime";
+        public const string TagDatetimeOriginal = "DateTimeOriginal";
         public const string TagOrientation = "Orientation";
         public const string TagGpsLatitude = "GPSLatitude";
         public const string TagGpsLatitudeRef = "GPSLatitudeRef";
@@ -20,6 +21,7 @@ namespace Android.Media
         private static readonly Dictionary<string, int> Tags = new Dictionary<string, int>
         {
             [TagDatetime] = ExifDirectoryBase.TagDateTime,
+            [TagDatetimeOriginal] = ExifDirectoryBase.TagDateTimeOriginal,
             [TagOrientation] = ExifDirectoryBase.TagOrientation,
             [TagGpsLatitude] = GpsDirectory.TagLatitude,
             [TagGpsLatitudeRef] = GpsDirectory.TagLatitudeRef,
