@@ -19,8 +19,9 @@ namespace MiviLio.Tests
             Assert.Contains("- About", menu);
             Assert.DoesNotContain("- Galleries", menu);
 
+            // The menu closes 100 ms after the new page shows.
             Assert.True(Screen.Tap("About"));
-            Assert.Contains("# About", Screen.Show());
+            Assert.Contains("# About", TestDevice.WaitFor(s => s.Contains("# About")));
         }
     }
 }
