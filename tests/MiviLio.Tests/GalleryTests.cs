@@ -28,8 +28,7 @@ namespace MiviLio.Tests
         // The rows' backgrounds of the shown gallery: whether each is the Accent colour.
         private static bool[] Tinted() => Phone.Main.Invoke(() =>
         {
-            var page = ((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage;
-            return page.FindByName<ListView>("ItemsListView").TemplatedItems
+            return TestDevice.Shown().FindByName<ListView>("ItemsListView").TemplatedItems
                 .Select(cell => ((ViewCell)cell).View.BackgroundColor == (Color)Application.Current.Resources["Accent"]).ToArray();
         });
 
