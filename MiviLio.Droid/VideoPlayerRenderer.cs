@@ -81,7 +81,7 @@ namespace MiviLio.Droid
         void OnVideoViewCompletion(object sender, EventArgs e)
             => Controller.Status = VideoStatus.Paused;
 
-        public override void Dispose()
+        protected override void Dispose(bool disposing)
         {
             if (Control != null)
             {
@@ -90,7 +90,7 @@ namespace MiviLio.Droid
                 Control.StopPlayback();
             }
 
-            base.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -69,10 +69,10 @@ namespace Xamarin.Forms.Platform.Android
             return false;
         }
 
-        public override void Dispose()
+        protected override void Dispose(bool disposing)
         {
             if (Element != null) Element.PropertyChanged -= ElementPropertyChanged;
-            base.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

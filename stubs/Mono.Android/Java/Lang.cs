@@ -6,7 +6,9 @@ namespace Java.Lang
     /// <summary>Base of the bound Java types.</summary>
     public class Object : IDisposable
     {
-        public virtual void Dispose()
+        public void Dispose() => Dispose(true);
+
+        protected virtual void Dispose(bool disposing)
         {
         }
     }
