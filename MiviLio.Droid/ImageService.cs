@@ -147,15 +147,14 @@ namespace MiviLio.Droid
             var s2 = Convert.ToDouble(secondString[1], CultureInfo.InvariantCulture);
             var behindCommaSeconds = s / s2;
 
-            var seconds = aboveComma + ((behindComma / 60) + (behindCommaSeconds / 3600));
-            return seconds;
+            return aboveComma + ((behindComma / 60) + (behindCommaSeconds / 3600));
         }
 
         private int GetRotation(byte[] image)
         {
             var exifInterface = GetExifInterface(image);
-            // A missing tag defaults to 1 (normal). Mirrored orientations also map to 0.
-            var orientation = exifInterface.GetAttributeInt(ExifInterface.TagOrientation, 1);
+            // A missing tag defaults to Normal. Mirrored orientations also map to 0.
+            var orientation = exifInterface.GetAttributeInt(ExifInterface.TagOrientation, (int)Android.Media.Orientation.Normal);
 
             switch (orientation)
             {

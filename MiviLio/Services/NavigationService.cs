@@ -4,6 +4,7 @@ using MiviLio.ViewModels;
 using MiviLio.Views;
 using PeldaRen.Entities.Shared;
 using PeldaRen.Entities.Shared.Endpoint;
+using PeldaRen.Utilities.Shared;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -51,7 +52,7 @@ namespace MiviLio.Services
                     // from the shared items.
                     return new FileSharingViewModel(items[0]);
                 case MenuItemType.Activities:
-                    return new NotificationViewModel(DateTime.Now.AddDays(-14));
+                    return new NotificationViewModel(DateTime.Now.AddDays(-Constants.Activities.SinceDays));
                 case MenuItemType.Notifications:
                     return new NotificationViewModel((IDictionary<string, string>)items[1]);
                 default:
@@ -141,7 +142,7 @@ namespace MiviLio.Services
                 case MenuItemType.Activities:
                     if (viewModel == null)
                     {
-                        viewModel = new NotificationViewModel(DateTime.Now.AddDays(-14));
+                        viewModel = new NotificationViewModel(DateTime.Now.AddDays(-Constants.Activities.SinceDays));
                     }
                     break;
                 // Sign out first and rebuild the menu so it shows the signed-out items before the
@@ -191,9 +192,9 @@ namespace MiviLio.Services
         /// Returns null for unmapped types; a model of the wrong type reaches the page as null via
         /// the as casts.
         /// </summary>
-        ContentPage GetContentPage(MenuItemType page, BaseViewModel model)
+        ContentPage GetContentPage(MenuItemType menuItemType, BaseViewModel model)
         {
-            switch (page)
+            switch (menuItemType)
             {
                 case MenuItemType.Activities:
                     return new NotificationPage(model as NotificationViewModel);

@@ -30,7 +30,7 @@ namespace MiviLio.Utilities
             (T result, bool addToCache) = await defaultWhenInexisting();
 
             if (addToCache)
-                AddToCache(key, result, 60);
+                AddToCache(key, result, Constants.Cache.DefaultCacheTimeInSeconds);
 
             return result;
         }

@@ -15,16 +15,16 @@ namespace MiviLio.Utilities
             var content = notificationContent.Data;
             switch (notificationContent.NotificationType)
             {
-                case 1:
+                case (long)NotificationTypes.File:
                     var fileEntry = JsonConvert.DeserializeObject<FileEntry>(content);
                     return GetGalleryContentFromFile(fileEntry);
-                case 2:
+                case (long)NotificationTypes.Timeline:
                     return JsonConvert.DeserializeObject<TimelineEntry>(content);
-                case 3:
+                case (long)NotificationTypes.Guestbook:
                     return JsonConvert.DeserializeObject<GuestbookEntry>(content);
-                case 4:
+                case (long)NotificationTypes.TextMessage:
                     return JsonConvert.DeserializeObject<TextNotification>(content);
-                case 0:
+                case (long)NotificationTypes.Unknown:
                     return default;
                 default:
                     return default;

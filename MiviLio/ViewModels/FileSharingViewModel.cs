@@ -337,7 +337,7 @@ namespace MiviLio.ViewModels
                             !settings.ResizeImagesOnDevice,
                             contentBytes => imageService.GetMetadata(contentBytes),
                             contentBytes => settings.ResizeImagesOnDevice
-                                ? imageService.ResizeImage(contentBytes, 1200, 1200, 90)
+                                ? imageService.ResizeImage(contentBytes, PeldaRen.Utilities.Shared.Constants.Image.ImageSize, PeldaRen.Utilities.Shared.Constants.Image.ImageSize, PeldaRen.Utilities.Shared.Constants.Image.ImageQuality)
                                 : contentBytes,
                             progessChangePerItem)
                     );
