@@ -22,7 +22,7 @@ namespace MiviLio.Droid
             Intent imageIntent = new Intent();
             SetIntentType(contentType, imageIntent);
             imageIntent.SetAction(Intent.ActionGetContent);
-            (MainActivity.Instance as Activity).StartActivityForResult(
+            MainActivity.Instance.StartActivityForResult(
                 Intent.CreateChooser(imageIntent, displayText), MainActivity.PickImageId);
 
             // The source is created after StartActivityForResult, so a result delivered before
@@ -78,7 +78,7 @@ namespace MiviLio.Droid
                     // This overrides ActionPick set in the constructor, so the chooser is built
                     // for ActionGetContent while keeping the multiple-selection extra.
                     intent.SetAction(Intent.ActionGetContent);
-                    (MainActivity.Instance as Activity).StartActivityForResult(
+                    MainActivity.Instance.StartActivityForResult(
                         Intent.CreateChooser(intent, displayText), MainActivity.OpenGalleryID);
                 }
                 else
@@ -92,8 +92,7 @@ namespace MiviLio.Droid
                 MainActivity.Instance.PickFileTaskCompletionSource.SetResult(null);
             }
             // Completes when the activity result handler or a permission branch sets the result.
-            var fileResult = await MainActivity.Instance.PickFileTaskCompletionSource.Task;
-            return fileResult;
+            return await MainActivity.Instance.PickFileTaskCompletionSource.Task;
         }
     }
 }

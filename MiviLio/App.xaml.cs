@@ -74,9 +74,8 @@ namespace MiviLio
         {
             foreach (var item in _bootStrap)
             {
-                var action = item.action;
                 // Steps run in list order, and an exception stops all later steps.
-                action();
+                item.action();
             }
         }
 

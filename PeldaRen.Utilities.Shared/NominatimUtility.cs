@@ -29,7 +29,7 @@ namespace PeldaRen.Utilities.Shared
 			using HttpClient client = new HttpClient();
 
 			// The request carries the app's own User-Agent header.
-			client.DefaultRequestHeaders.UserAgent.ParseAdd($"{Constants.Nominatim.UserAgent}");
+			client.DefaultRequestHeaders.UserAgent.ParseAdd(Constants.Nominatim.UserAgent);
 
 			string requestUrl = GetUrlForRequest(latitude, longitude, languageCode);
 

@@ -123,7 +123,7 @@ namespace MiviLio.Services
 
         private AuthenticationRequest ConstructRequest(string oAuthToken, string applicationPassword)
         {
-            AuthenticationRequest authenticationRequest = new AuthenticationRequest()
+            return new AuthenticationRequest()
             {
                 OAuthToken = oAuthToken,
                 AppPassword = applicationPassword,
@@ -136,7 +136,6 @@ namespace MiviLio.Services
                 Idiom = DeviceInfo.Idiom.ToString(),
                 OsVersion = DeviceInfo.VersionString
             };
-            return authenticationRequest;
         }
 
         public void OnPageLoading(Uri uri)

@@ -70,8 +70,7 @@ namespace MiviLio.Services
                 var connection = GetConnection();
                 await connection.CreateTableAsync<T>();
 
-                var test = await connection.Table<T>().ToListAsync();
-                return test;
+                return await connection.Table<T>().ToListAsync();
             }
             catch
             {
@@ -240,13 +239,13 @@ namespace MiviLio.Services
 
             // Ordered by the SortIndex assigned in SaveGalleryContent, which reproduces the saved
             // order.
-            var sinceDate = await sqlConnection.Table<DatabaseGalleryContent>()
+            var storedContents = await sqlConnection.Table<DatabaseGalleryContent>()
               .Where(item => item.GalleryID == galleryID)
               .OrderBy(item => item.SortIndex).ToListAsync();
 
             // Only caption, file ID and content type survive the round trip; the gallery ID and
             // sort index stay in the database row.
-            return sinceDate.ConvertAll(item => new GalleryContent
+            return storedContents.ConvertAll(item => new GalleryContent
             {
                 Caption = item.Caption,
                 FileID = item.FileID,

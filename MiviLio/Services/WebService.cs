@@ -165,9 +165,7 @@ namespace MiviLio.Services
 
         public async Task SignOff(bool singleSession)
         {
-            var response = await GetWithParameters($"?{nameof(singleSession)}={singleSession}");
-
-            bool isSuccess = response.IsSuccessStatusCode;
+            await GetWithParameters($"?{nameof(singleSession)}={singleSession}");
         }
 
         public async Task<List<TextNotification>> GetTextNotifications(string languageCode)

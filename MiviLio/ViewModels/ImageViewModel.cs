@@ -38,10 +38,9 @@ namespace MiviLio.ViewModels
                 await PermissionUtility.Challenge(Permission.Storage,
                     async () =>
                     {
-                        var url = Url;
                         // The image is re-encoded as JPEG so it matches the "image/jpeg" type and
                         // ".jpg" name passed below.
-                        using var stream = await ImageService.Instance.LoadUrl(url).AsJPGStreamAsync();
+                        using var stream = await ImageService.Instance.LoadUrl(Url).AsJPGStreamAsync();
                         // The factory returns the same stream each time, so it can be read only
                         // once.
                         var imageSource = ImageSource.FromStream(() => stream);

@@ -22,9 +22,8 @@ namespace MiviLio.ViewModels
             // Items published under "AddItem" by NewItemPage are shown first and then stored.
             MessagingCenter.Subscribe<NewItemPage, Item>(this, "AddItem", async (obj, item) =>
             {
-                var _item = item;
-                Items.Add(_item);
-                await DataStore.AddItemAsync(_item);
+                Items.Add(item);
+                await DataStore.AddItemAsync(item);
             });
         }
 
