@@ -145,7 +145,7 @@ namespace MiviLio.Services
         }
 
         /// <summary>
-        /// Unknown yields a new T, which for lists is an empty list. Stale local rows are not
+        /// CreateEmpty yields a new T, which for lists is an empty list. Stale local rows are not
         /// served when both dates are missing.
         /// </summary>
         private async Task<T> GetDataLogic<T>(ChangeTrackingType changeTrackingType, Func<Task<T>> webMethod, Func<Task<T>> sqlMethod, Func<T, DateTime, Task> handleFreshResult) where T : new()
@@ -160,23 +160,23 @@ namespace MiviLio.Services
                 case ChangeTrackingComparison.TakeOnline:
                     var result = await webMethod();
 
-                    // Changed guarantees a non-null onlineDate here. A null onlineDate with a
-                    // non-null localDate is classified NotChanged instead.
+                    // TakeOnline guarantees a non-null onlineDate here. A null onlineDate with a
+                    // non-null localDate is classified TakeLocal instead.
                     await handleFreshResult(result, onlineDate.Value);
 
                     return result;
 
                 case ChangeTrackingComparison.CreateEmpty:
                 default:
-                    // Unknown: return empty list to reflect incomplete data
+                    // CreateEmpty: return empty list to reflect incomplete data
                     return new T();
             }
         }
 
         /// <summary>
-        /// Both dates null gives Unknown. A missing local date, or an online date later than the
-        /// local one, gives Changed. Anything else, including offline with a local date present,
-        /// gives NotChanged.
+        /// Both dates null gives CreateEmpty. A missing local date, or an online date later than the
+        /// local one, gives TakeOnline. Anything else, including offline with a local date present,
+        /// gives TakeLocal.
         /// </summary>
         private async Task<(ChangeTrackingComparison comparison, DateTime? onlineDate, DateTime? localDate)> GetComparison(ChangeTrackingType changeTrackingType)
         {
@@ -188,7 +188,7 @@ namespace MiviLio.Services
             }
 
             // && binds tighter than ||. Example: local null and online null is caught above, so
-            // the Changed branch with a null local date always has an online date.
+            // the TakeOnline branch with a null local date always has an online date.
             if (localDate == null || onlineDate != null && onlineDate.Value > localDate.Value)
             {
                 return (ChangeTrackingComparison.TakeOnline, onlineDate, localDate);
@@ -242,10 +242,9 @@ namespace MiviLio.Services
 
         public async Task<List<GalleryContent>> GetGalleryContents(long galleryID, string languageCode)
         {
-            var changeTrackingType = ChangeTrackingType.Files;
-            var (comparison, onlineDate, localDate) = await GetComparison(changeTrackingType);
+            var (comparison, onlineDate, localDate) = await GetComparison(ChangeTrackingType.Files);
 
-            // Unknown means neither date exists. An empty list is returned without touching the
+            // CreateEmpty means neither date exists. An empty list is returned without touching the
             // database.
             if (comparison == ChangeTrackingComparison.CreateEmpty)
             {
@@ -262,7 +261,7 @@ namespace MiviLio.Services
                 return local;
             }
 
-            // Reached when NotChanged but local is empty and offline. There is nothing to fetch,
+            // Reached when TakeLocal but local is empty and offline. There is nothing to fetch,
             // and no date to store.
             if (onlineDate == null)
             {

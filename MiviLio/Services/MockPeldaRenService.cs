@@ -16,7 +16,7 @@ namespace MiviLio.Services
         public Task<Dictionary<long, DateTime>> GetChangeTrackingList()
         {
             // An empty dictionary means no change type has an online date. A consumer like
-            // DataService then yields Unknown, or NotChanged if local dates exist.
+            // DataService then yields CreateEmpty, or TakeLocal if local dates exist.
             return Task.FromResult(new Dictionary<long, DateTime>());
         }
 

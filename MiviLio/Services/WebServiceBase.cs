@@ -22,7 +22,7 @@ namespace MiviLio.Services
         /// Matched as substrings of the exception message, so the mapping depends on the message
         /// text containing the status code.
         /// </summary>
-        private const string ErrorCodeForbidden = "401";
+        private const string ErrorCodeUnauthorized = "401";
         private const string ErrorCodeServer = "500";
         #endregion
 
@@ -53,7 +53,7 @@ namespace MiviLio.Services
             {
                 return await this.GetClient().GetStringAsync(GetMethodUrl(methodName));
             }
-            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeForbidden))
+            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeUnauthorized))
             {
                 throw new UnAuthorizedException(x);
             }
@@ -73,7 +73,7 @@ namespace MiviLio.Services
             {
                 return await this.GetClient().GetAsync(GetMethodUrl(methodName));
             }
-            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeForbidden))
+            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeUnauthorized))
             {
                 throw new UnAuthorizedException(x);
             }
@@ -89,7 +89,7 @@ namespace MiviLio.Services
             {
                 return await this.GetClient().GetAsync(GetMethodUrl($"{methodName}{parameters}"));
             }
-            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeForbidden))
+            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeUnauthorized))
             {
                 throw new UnAuthorizedException(x);
             }
@@ -119,7 +119,7 @@ namespace MiviLio.Services
                     }
                 }
             }
-            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeForbidden))
+            catch (HttpRequestException x) when (x.Message.Contains(ErrorCodeUnauthorized))
             {
                 throw new UnAuthorizedException(x);
             }

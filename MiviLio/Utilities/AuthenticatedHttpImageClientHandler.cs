@@ -17,10 +17,10 @@ namespace MiviLio.Utilities
 
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            var HttpClientHandler = DependencyService.Get<IHttpClientService>();
+            var httpClientService = DependencyService.Get<IHttpClientService>();
             // Headers.Add throws if the request already has an Authorization header, so a request
             // must not pass through twice.
-            request.Headers.Add("Authorization", HttpClientHandler.GetAuthorizationToken());
+            request.Headers.Add("Authorization", httpClientService.GetAuthorizationToken());
 
             return base.SendAsync(request, cancellationToken);
         }

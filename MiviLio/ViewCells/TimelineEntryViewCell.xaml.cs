@@ -37,7 +37,7 @@ namespace MiviLio.ViewCells
                     if (!entry.FileID.HasValue)
                         return;
 
-                    MenuItemType contentType;
+                    MenuItemType menuItemType;
                     BaseViewModel viewmodel;
 
                     // FileContentTypeID is read with .Value without a check, so an entry with a
@@ -52,17 +52,17 @@ namespace MiviLio.ViewCells
                     // Anything that is not an image goes to the video viewer.
                     if (ContentTypeUtility.IsImage((ContentType)entry.FileContentTypeID.Value))
                     {
-                        contentType = MenuItemType.Image;
+                        menuItemType = MenuItemType.Image;
                         viewmodel = new ImageViewModel(galleryContent);
                     }
                     else
                     {
-                        contentType = MenuItemType.Video;
+                        menuItemType = MenuItemType.Video;
                         viewmodel = new VideoViewModel(galleryContent);
                     }
 
                     var navigationService = DependencyService.Get<INavigationService>();
-                    navigationService.PushTo(contentType, viewmodel);
+                    navigationService.PushTo(menuItemType, viewmodel);
                 })
             });
 

@@ -13,7 +13,7 @@ namespace MiviLio.Views
             typeof(Link),
             "",
             BindingMode.TwoWay,
-            propertyChanged:TextPropertyChanged);
+            propertyChanged:UrlPropertyChanged);
 
         public string Url
         {
@@ -21,7 +21,7 @@ namespace MiviLio.Views
             set { SetValue(UrlProperty, value); }
         }
 
-        private static void TextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        private static void UrlPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (Link)bindable;
             // Url may be set to null, so the text is taken with a null check.

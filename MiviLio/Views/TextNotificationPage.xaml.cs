@@ -40,8 +40,8 @@ namespace MiviLio.Views
         /// </summary>
         public void OnAddNew(object sender, EventArgs e)
         {
-            var authenticationService = DependencyService.Get<INavigationService>();
-            authenticationService.NavigateToPage(Utilities.Constants.Website.TextMessageCreateSsoLink, true);
+            var navigationService = DependencyService.Get<INavigationService>();
+            navigationService.NavigateToPage(Utilities.Constants.Website.TextMessageCreateSsoLink, true);
         }
     }
 }
